@@ -1,7 +1,7 @@
 using DarkUI.Forms;
 using torsaFen.CytaTia.MissionFile;
 using GMap.NET;
-using MAVLink;
+using static MAVLink;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

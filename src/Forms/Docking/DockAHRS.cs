@@ -2,7 +2,7 @@ using DarkUI.Controls;
 using DarkUI.Docking;
 using torsaFen.Forms.CustomControls;
 using torsaFen.Forms.Dialogs;
-using MAVLink;
+using static MAVLink;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
