@@ -9,6 +9,7 @@ using ProjNet;
 using System.Runtime.InteropServices;
 using static MAVLink;
 using System.Device.Location;
+using MavLinkProtocol;
 
 namespace torsaFen
 {

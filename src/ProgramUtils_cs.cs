@@ -9,6 +9,7 @@ using System.Speech.Synthesis;
 using System.IO;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
+using MavLinkProtocol;
 
 namespace torsaFen
 {
@@ -29,6 +30,18 @@ namespace torsaFen
             var result = task.GetAwaiter()
                         .GetResult();
             return result;
+        }
+
+        /// <summary>
+        /// Runs the action on the control's UI thread: queued with BeginInvoke from another thread, at once on
+        /// the UI thread itself.
+        /// </summary>
+        public static void BeginInvokeIfRequired(this Control control, Action action)
+        {
+            if (control.InvokeRequired)
+                control.BeginInvoke(action);
+            else
+                action();
         }
     }
 

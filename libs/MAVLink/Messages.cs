@@ -21,6 +21,7 @@ public partial class MAVLink
         ATTITUDE = 30,
         LOCAL_POSITION_NED = 32,
         GLOBAL_POSITION_INT = 33,
+        MISSION_WRITE_PARTIAL_LIST = 38,
         MISSION_REQUEST = 40,
         MISSION_SET_CURRENT = 41,
         MISSION_CURRENT = 42,
@@ -82,6 +83,7 @@ public partial class MAVLink
         new message_info(30, "ATTITUDE", 39, 28, 28, typeof(mavlink_attitude_t)),
         new message_info(32, "LOCAL_POSITION_NED", 185, 28, 28, typeof(mavlink_local_position_ned_t)),
         new message_info(33, "GLOBAL_POSITION_INT", 104, 28, 28, typeof(mavlink_global_position_int_t)),
+        new message_info(38, "MISSION_WRITE_PARTIAL_LIST", 9, 6, 7, typeof(mavlink_mission_write_partial_list_t)),
         new message_info(40, "MISSION_REQUEST", 230, 4, 5, typeof(mavlink_mission_request_t)),
         new message_info(41, "MISSION_SET_CURRENT", 28, 4, 4, typeof(mavlink_mission_set_current_t)),
         new message_info(42, "MISSION_CURRENT", 28, 2, 2, typeof(mavlink_mission_current_t)),
@@ -270,6 +272,16 @@ public partial class MAVLink
         public short vy;
         public short vz;
         public ushort hdg;
+    }
+
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct mavlink_mission_write_partial_list_t
+    {
+        public short start_index;
+        public short end_index;
+        public byte target_system;
+        public byte target_component;
+        public byte mission_type;
     }
 
     [StructLayout(LayoutKind.Sequential, Pack = 1)]

@@ -13,7 +13,7 @@ namespace FenvaRa
     /// <summary>
     /// Records the file name and assembly version of each plugin assembly that LoadPlugins loaded.
     /// </summary>
-    public struct PluginInfo
+    public class PluginInfo
     {
         public string PluginFileName { get; set; }
         public string PluginVersion { get; set; }

@@ -480,7 +480,7 @@ namespace torsaFen.Forms
                 // A valid field gets the current day or night theme colours back, which clears any
                 // orange left by an earlier failed attempt.
                 SeldaTra.ColorTheme theme = new SeldaTra.ColorTheme();
-                theme.Theme = MainView.isDayMode ? SeldaTra.ColorTheme.ColorScheme.DayMode : SeldaTra.ColorTheme.ColorScheme.NightMode;
+                theme.Theme = MainView.isDayMode ? SeldaTra.ColorTheme.ColorScheme.Day : SeldaTra.ColorTheme.ColorScheme.Night;
                 ctr.BackColor = theme.BackColorLight;
                 ctr.ForeColor = theme.ForeColor;
             }

@@ -24,13 +24,13 @@ namespace torsaFen.MissionStorage
 
             CoordinateTransformationFactory ctfac = new CoordinateTransformationFactory();
 
-            IGeographicCoordinateSystem wgs84 = GeographicCoordinateSystem.WGS84;
+            GeographicCoordinateSystem wgs84 = GeographicCoordinateSystem.WGS84;
             // The UTM zone is taken from the first vertex only. For longitude 13.4 this gives
             // (13.4 + 186) / 6 = 33.2, which truncates to zone 33.
             int utmZone = (int)((polygon[0].Lng - -186.0) / 6.0);
             // A latitude of exactly 0 counts as northern hemisphere.
             bool isNorth = polygon[0].Lat < 0 ? false : true;
-            IProjectedCoordinateSystem utm = ProjectedCoordinateSystem.WGS84_UTM(utmZone, isNorth);
+            ProjectedCoordinateSystem utm = ProjectedCoordinateSystem.WGS84_UTM(utmZone, isNorth);
 
             ICoordinateTransformation trans = ctfac.CreateFromCoordinateSystems(wgs84, utm);
 

@@ -4,14 +4,6 @@ using System.Linq;
 
 namespace torsaFen.MissionStorage
 {
-    public struct UserAction
-    {
-        public int waypointID;
-        public Utilities.PointLatLngAlt prevWaypointState;
-        public Utilities.PointLatLngAlt newWaypointState;
-        public USER_ACTION_TYPE type;
-    }
-
     public class EventArgsUserAction : EventArgs
     {
         public UserAction Action;
@@ -67,14 +59,14 @@ namespace torsaFen.MissionStorage
 
         /// <summary>
         /// Entries whose index is outside the current mission are skipped, though the pointer has
-        /// already moved past them. Only MOVE_WP is acted on.
+        /// already moved past them. Only MODIFIED_POSITION is acted on.
         /// </summary>
         private void UndoAction(UserAction action)
         {
             if (action.waypointID < 0 || !(action.waypointID < MainView.Mission.WaypointCount)) return;
             switch (action.type)
             {
-                case USER_ACTION_TYPE.MOVE_WP:
+                case USER_ACTION_TYPE.MODIFIED_POSITION:
                     int wp_index = action.waypointID;
                     // The two false flags are passed through to ModifyPosition.
                     MainView.Mission.ModifyPosition(wp_index, action.prevWaypointState.toLatLonAlt(), false, false);
@@ -87,7 +79,7 @@ namespace torsaFen.MissionStorage
             if(action.waypointID < 0 || !(action.waypointID < MainView.Mission.WaypointCount)) return;
             switch (action.type)
             {
-                case USER_ACTION_TYPE.MOVE_WP:
+                case USER_ACTION_TYPE.MODIFIED_POSITION:
                     int wp_index = action.waypointID;
                     MainView.Mission.ModifyPosition(wp_index, action.newWaypointState.toLatLonAlt(), false, false);
                     break;
@@ -98,7 +90,7 @@ namespace torsaFen.MissionStorage
         /// A new action drops any redo entries past the pointer, then evicts the oldest entry once
         /// the limit of 10 is reached.
         /// </summary>
-        private void AddActionLog(UserAction action)
+        internal void AddActionLog(UserAction action)
         {
             if (actionPointer < userActions.Count) userActions.RemoveRange(actionPointer, userActions.Count - actionPointer);
             if (userActions.Count >= MAX_UNDO_HISTORY_COUNT) userActions.RemoveAt(0);

@@ -10,6 +10,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using Utilities;
+using MavLinkProtocol;
 
 namespace torsaFen.MissionStorage
 {
@@ -505,12 +506,12 @@ namespace torsaFen.MissionStorage
             ModifyWaypointFrame(_selectedWaypoint, frame, silent);
         }
 
-        public void ModifyWaypointFrame(int wpID, MAV_FRAME frame, bool silent = false)
+        public void ModifyWaypointFrame(int wpID, MAV_FRAME frame, bool ignoreResult = false)
         {
             Locationwp itemWP = _waypoints[wpID].Waypoint;
             itemWP.frame = (byte)frame;
             _waypoints[wpID].Waypoint = itemWP;
-            if (silent)
+            if (ignoreResult)
                 return;
 
             OnCollectionChanged(_waypoints, new CollectionChangedEventArguments() { Action = Action.Modify, ItemID = wpID });
@@ -722,13 +723,13 @@ namespace torsaFen.MissionStorage
         /// </summary>
         /// <param name="wpID">Waypoint index</param>
         /// <param name="p1">Updated  parameter value</param>
-        /// <param name="silent">Silent mode</param>
-        public void ModifyParam1(int wpID, float p1, bool silent = false)
+        /// <param name="ignoreResult">Silent mode</param>
+        public void ModifyParam1(int wpID, float p1, bool ignoreResult = false)
         {
             Locationwp wpItem = _waypoints[wpID].Waypoint;
             wpItem.p1 = p1;
             _waypoints[wpID].Waypoint = wpItem;
-            if (silent)
+            if (ignoreResult)
                 return;
             OnCollectionChanged(_waypoints, new CollectionChangedEventArguments() { Action = Action.Modify, ItemID = wpID });
         }
@@ -788,7 +789,7 @@ namespace torsaFen.MissionStorage
         /// <param name="p2">p2 value</param>
         /// <param name="p3">p3 value</param>
         /// <param name="p4">p4 value</param>
-        public void ModifyParams(int wpID, float p1 = float.NaN, float p2 = float.NaN, float p3 = float.NaN, float p4 = float.NaN, bool silent = false)
+        public void ModifyParams(int wpID, float p1 = float.NaN, float p2 = float.NaN, float p3 = float.NaN, float p4 = float.NaN, bool ignoreResult = false)
         {
             // NaN means "leave unchanged", so callers can set any subset of p1 to p4. The same
             // convention makes it impossible to set a parameter to NaN through this method.
@@ -802,7 +803,7 @@ namespace torsaFen.MissionStorage
             if (!float.IsNaN(p4))
                 wpItem.p4 = p4;
             _waypoints[wpID].Waypoint = wpItem;
-            if (silent)
+            if (ignoreResult)
                 return;
 
             OnCollectionChanged(_waypoints, new CollectionChangedEventArguments() { Action = Action.Modify, ItemID = wpID });
@@ -876,7 +877,7 @@ namespace torsaFen.MissionStorage
         /// </summary>
         /// <param name="wpID">Waypoint index</param>
         /// <param name="pnew">New position</param>
-        public void ModifyPosition(int wpID, PointLatLngAlt pnew, bool userAction = true, bool silent = false)
+        public void ModifyPosition(int wpID, PointLatLngAlt pnew, bool history = true, bool ignoreResult = false)
         {
             // A negative index returns silently. An index past the end throws.
             if (wpID < 0)
@@ -904,8 +905,10 @@ namespace torsaFen.MissionStorage
             _waypoints[wpID].Waypoint = itemWP;
 
             action.newWaypointState = _waypoints[wpID].Waypoint;
+            if (history)
+                _missionActionsTracker.AddActionLog(action);
 
-            if (!silent)
+            if (!ignoreResult)
             {
                 OnCollectionChanged(_waypoints, new CollectionChangedEventArguments() { Action = Action.Modify, ItemID = wpID });
             }

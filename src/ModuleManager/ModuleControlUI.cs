@@ -1,4 +1,3 @@
-using torsaFen.UIConstants;
 using System;
 using System.ComponentModel;
 using System.IO;

@@ -1,6 +1,5 @@
 using DarkUI.Forms;
 
-using torsaFen.UIConstants;
 
 namespace torsaFen.ModuleManager
 {

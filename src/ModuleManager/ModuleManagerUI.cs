@@ -25,7 +25,7 @@ namespace torsaFen.ModuleManager
 		{
 			this.BTN_Close.Click += (sender, e) => {
 				if (this.IsReloadRequired)
-					UIConstants.MainView.GetInstance().ExecuteAsAdmin();
+					torsaFen.MainView.GetInstance().ExecuteAsAdmin();
 
 				this.Result = DialogResult.Cancel; 
 				this.Close(); 

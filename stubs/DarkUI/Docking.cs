@@ -121,6 +121,16 @@ namespace DarkUI.Docking
         bool IsDocumentGroup => DockRegion.Area == DarkDockArea.Document;
         bool ShowTabs => IsDocumentGroup || _contents.Count > 1;
 
+        /// <summary>Hidden tabs get their handles too, so that every docked content can be marshalled to.</summary>
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            base.OnHandleCreated(e);
+            foreach (var content in _contents.ToList())
+            {
+                var handle = content.Handle;
+            }
+        }
+
         internal void AddContent(DarkDockContent content)
         {
             _contents.Add(content);
@@ -314,16 +324,20 @@ namespace DarkUI.Docking
                 area = DarkDockArea.Left;
             var region = _regions[area];
             var group = area == DarkDockArea.Document && region.Groups.Count > 0 ? region.Groups[0] : region.CreateGroup();
-            Dock(content, group);
+            DockInto(content, group);
             ContentAdded?.Invoke(this, new DockContentEventArgs(content));
         }
 
-        void Dock(DarkDockContent content, DarkDockGroup group)
+        void DockInto(DarkDockContent content, DarkDockGroup group)
         {
             content.DockPanel = this;
             group.AddContent(content);
-            // Worker loops marshal to a docked content as soon as it has a parent, so it gets its handle now.
-            var handle = content.Handle;
+            // Worker loops marshal to a docked content as soon as it has a parent, so it gets its handle as soon as
+            // its group has one (see DarkDockGroup.OnHandleCreated for contents docked before that).
+            if (group.IsHandleCreated)
+            {
+                var handle = content.Handle;
+            }
         }
 
         public void RemoveContent(DarkDockContent content)
@@ -350,7 +364,7 @@ namespace DarkUI.Docking
             oldGroup.RemoveContent(content);
             if (oldGroup.Contents.Count == 0)
                 oldGroup.DockRegion.RemoveGroup(oldGroup);
-            Dock(content, _regions[area].CreateGroup());
+            DockInto(content, _regions[area].CreateGroup());
         }
 
         public DockPanelState GetDockPanelState()
@@ -396,7 +410,7 @@ namespace DarkUI.Docking
                     var group = region.Area == DarkDockArea.Document && region.Groups.Count > 0 ? region.Groups[0] : region.CreateGroup();
                     foreach (var content in contents)
                     {
-                        Dock(content, group);
+                        DockInto(content, group);
                         added.Add(content);
                     }
                     var visible = contents.Find(c => c.SerializationKey == groupState.VisibleContent);

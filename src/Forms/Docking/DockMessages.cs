@@ -6,9 +6,6 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using torsaFen.Main;
-using torsaFen.Main.Subform;
-using torsaFen.Main.Telemetry;
 
 namespace torsaFen.Forms.Docking
 {

@@ -30,6 +30,7 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
         /// </summary>
         public ContextMenu LabelContextMenu
         {
+            get { return inputLabel.ContextMenu; }
             set
             {
                 if (inputLabel.ContextMenu != value)
