@@ -1036,13 +1036,15 @@ namespace torsaFen
                 var ping = new Ping();
                 var buffer = new byte[32];
                 var options = new PingOptions();
+                // The three hosts come from the OnlineCheckHosts setting (comma-separated).
+                string[] hosts = (Settings.Instance["OnlineCheckHosts"] ?? "google.com,youtube.com,8.8.8.8").Split(',');
 
                 // Treated as online if any of the three pings succeeds. Evaluation stops at the
                 // first success, and each ping waits up to 1000 ms, so a fully offline check
                 // blocks for about 3 s on the calling thread.
-                if (!(ping.Send("google.com", 1000, buffer, options).Status != IPStatus.Success &&
-                    ping.Send("youtube.com", 1000, buffer, options).Status != IPStatus.Success) ||
-                    ping.Send("8.8.8.8", 1000, buffer, options).Status == IPStatus.Success) result = true;
+                if (!(ping.Send(hosts[0], 1000, buffer, options).Status != IPStatus.Success &&
+                    ping.Send(hosts[1], 1000, buffer, options).Status != IPStatus.Success) ||
+                    ping.Send(hosts[2], 1000, buffer, options).Status == IPStatus.Success) result = true;
                 else result = false;
 
                 return result;

@@ -17,8 +17,10 @@ namespace torsaFen
         /// The location text goes into the query unescaped, so characters like '&amp;' or '#'
         /// change the request.
         /// </summary>
-        const string CurrentUrl = "https://api.openweathermap.org/data/2.5/weather?q=@LOC@&mode=xml&units=metric&APPID=" + API_KEY;
-        const string CurrentUrlLatLng = "https://api.openweathermap.org/data/2.5/weather?lat=@LAT@&lon=@LNG@&mode=xml&units=metric&APPID=" + API_KEY;
+        const string CurrentUrl = "weather?q=@LOC@&mode=xml&units=metric&APPID=" + API_KEY;
+        const string CurrentUrlLatLng = "weather?lat=@LAT@&lon=@LNG@&mode=xml&units=metric&APPID=" + API_KEY;
+        /// <summary>The weather service, from the WeatherServer setting.</summary>
+        static string Server => Utilities.Settings.Instance["WeatherServer"] ?? "https://api.openweathermap.org/data/2.5/";
         public float Temperature
         {
             get
@@ -81,7 +83,7 @@ namespace torsaFen
             {
                 // Any failure, including a bad response or an XML error, is logged as a missing
                 // connection and returns false.
-                String url = CurrentUrl.Replace("@LOC@", location);
+                String url = Server + CurrentUrl.Replace("@LOC@", location);
                 GetFormattedXml(url);
                 return true;
             }
@@ -98,7 +100,7 @@ namespace torsaFen
             {
                 // Invariant culture keeps the decimal point, so 48.5 never becomes "48,5" under a
                 // comma locale.
-                var url = CurrentUrlLatLng.Replace("@LAT@", lat.ToString(CultureInfo.InvariantCulture));
+                var url = Server + CurrentUrlLatLng.Replace("@LAT@", lat.ToString(CultureInfo.InvariantCulture));
                 url = url.Replace("@LNG@", lng.ToString(CultureInfo.InvariantCulture));
                 GetFormattedXml(url);
                 return true;
