@@ -854,18 +854,19 @@ namespace torsaFen
 
         /// <summary>
         /// Copies a Nav Vision payload into a struct of type T. The payload starts 8 bytes in, or
-        /// 12 bytes in when the first byte is 253, and its length is byte 1.
+        /// 12 bytes in when the first byte is 253; its length is byte 1 less those 2 skipped bytes.
         /// </summary>
         public void MavlinkParseNVMessage<T>(byte[] packet, ref T report)
         {
             int offset = 8;
             if (packet[0] == 253)
-                offset = 12; //In case the packet is signed
+                offset = 12; // MAVLink 2 header is 4 bytes longer
 
             if (packet.Length < 1)
                 return;
 
-            int payloadSize = packet[1];
+            // The first 2 payload bytes (the message type) are skipped, so 2 fewer bytes belong to the report.
+            int payloadSize = packet[1] - 2;
             // Returns without touching report when the buffer is shorter than the declared
             // payload.
             if (packet.Length < offset + payloadSize)

@@ -1638,9 +1638,9 @@ namespace torsaFen.MissionStorage
 
                     frame = Common.getWaypointFrame(rally.Waypoint.id, MAV_FRAME.GLOBAL_RELATIVE_ALT);
 
-                    // Every rally point is sent with sequence number 0 and its result is not
+                    // Each rally point is sent with its own sequence number; its result is not
                     // inspected.
-                    var result = port.setWaypoint(rally.Waypoint, 0, frame, 0, 0, type);
+                    var result = port.setWaypoint(rally.Waypoint, (ushort)ri, frame, 0, 0, type);
 
                     ri++;
                 }

@@ -163,7 +163,10 @@ namespace Vehicle
                     string setName = Name(set.param_id);
                     if (_params.ContainsKey(setName))
                     {
-                        _params[setName] = new KeyValuePair<float, MAV_PARAM_TYPE>(set.param_value, _params[setName].Value);
+                        var setType = _params[setName].Value;
+                        // Integer parameters travel as the bytes of the integer in the float field.
+                        float value = setType == MAV_PARAM_TYPE.INT32 ? BitConverter.ToInt32(BitConverter.GetBytes(set.param_value), 0) : set.param_value;
+                        _params[setName] = new KeyValuePair<float, MAV_PARAM_TYPE>(value, setType);
                         SendParam(setName);
                     }
                     break;

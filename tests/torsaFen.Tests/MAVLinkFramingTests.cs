@@ -104,5 +104,25 @@ namespace torsaFen.Tests
             var msg = parser.ReadPacket(read);
             Assert.Equal(21f, msg.ToStructure<mavlink_vfr_hud_t>().airspeed);
         }
+
+        [Fact]
+        public void OwnSystemReport_IsDecodedByCurrentState()
+        {
+            // The report's last field is 0, so MAVLink 2 leaves it out of the payload.
+            var report = new mavlink_v2_extension_SysReport_t { systemMode = 7, recordingStatus = 1, activeSensor = 2, trackerStatus = 3, pitch = -30.5f, roll = 2.25f, fov = 12f, single_yaw_cmd = 0 };
+            byte[] bytes = MavlinkUtil.StructureToByteArray(report);
+            var ext = new mavlink_v2_extension_t { message_type = 1, target_network = bytes[0], target_system = bytes[1], target_component = bytes[2], payload = new byte[249] };
+            System.Array.Copy(bytes, 3, ext.payload, 0, bytes.Length - 3);
+            var frame = MavlinkParse.ParseFrame(new MavlinkParse().GenerateMAVLinkPacket20(MAVLINK_MSG_ID.V2_EXTENSION, ext));
+
+            var decoded = new mavlink_v2_extension_SysReport_t();
+            new CurrentState().MavlinkParseNVMessage(frame.buffer, ref decoded);
+
+            Assert.Equal(7, decoded.systemMode);
+            Assert.Equal(3, decoded.trackerStatus);
+            Assert.Equal(-30.5f, decoded.pitch);
+            Assert.Equal(12f, decoded.fov);
+            Assert.Equal(0f, decoded.single_yaw_cmd);
+        }
     }
 }
