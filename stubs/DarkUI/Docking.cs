@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using DarkUI.Config;
 
@@ -50,6 +51,40 @@ namespace DarkUI.Docking
         {
             DockGroup?.SetActiveContent(this);
             base.Select(directed, forward);
+        }
+
+        // Contents keep the layout their designers drew: font-based automatic scaling, which Mono applies with
+        // its own font metrics, would move anchored children away from their edges.
+        protected override bool ScaleChildren => false;
+
+        protected override void ScaleControl(SizeF factor, BoundsSpecified specified) { }
+
+        // Mono's layout leaves children that are hidden themselves where they were, so a hidden child anchored to the
+        // right or bottom edge would show up far from it once the content is sized to its dock region. Such children
+        // follow the size changes here, as Windows Forms moves them.
+        static readonly FieldInfo OwnVisibleFlag = typeof(Control).GetField("is_visible", BindingFlags.NonPublic | BindingFlags.Instance);
+        Size _lastSize;
+
+        protected override void OnSizeChanged(EventArgs e)
+        {
+            if (OwnVisibleFlag != null && !_lastSize.IsEmpty)
+            {
+                int dx = Width - _lastSize.Width, dy = Height - _lastSize.Height;
+                foreach (Control child in Controls)
+                {
+                    if (child.Dock != DockStyle.None || (bool)OwnVisibleFlag.GetValue(child)) continue;
+                    var a = child.Anchor;
+                    var b = child.Bounds;
+                    int x = b.X, w = b.Width, y = b.Y, h = b.Height;
+                    if ((a & AnchorStyles.Right) != 0) { if ((a & AnchorStyles.Left) != 0) w += dx; else x += dx; }
+                    else if ((a & AnchorStyles.Left) == 0) x += dx / 2;
+                    if ((a & AnchorStyles.Bottom) != 0) { if ((a & AnchorStyles.Top) != 0) h += dy; else y += dy; }
+                    else if ((a & AnchorStyles.Top) == 0) y += dy / 2;
+                    child.SetBounds(x, y, w, h);
+                }
+            }
+            _lastSize = Size;
+            base.OnSizeChanged(e);
         }
     }
 
@@ -378,6 +413,7 @@ namespace DarkUI.Docking
                     regionState.Groups.Add(new DockGroupState
                     {
                         Order = order++,
+                        Size = group.Size,
                         Contents = group.Contents.Select(c => c.SerializationKey).ToList(),
                         VisibleContent = group.ActiveContent?.SerializationKey
                     });
@@ -415,6 +451,7 @@ namespace DarkUI.Docking
                     }
                     var visible = contents.Find(c => c.SerializationKey == groupState.VisibleContent);
                     if (visible != null) group.SetActiveContent(visible);
+                    if (!groupState.Size.IsEmpty) group.Size = groupState.Size;
                 }
             }
             foreach (var content in added)
@@ -437,6 +474,7 @@ namespace DarkUI.Docking
     public class DockGroupState
     {
         public int Order { get; set; }
+        public Size Size { get; set; }
         public List<string> Contents { get; set; } = new List<string>();
         public string VisibleContent { get; set; }
     }

@@ -47,7 +47,7 @@ namespace Vehicle
         byte _vtolState = (byte)MAV_VTOL_STATE.MC;
         double _battery = 100;
         DateTime _armedAt, _silentUntil = DateTime.MinValue;
-        uint _bootMs;
+        uint _bootMs, _armedBootMs;
         int _tick;
 
         public Autopilot(ICommsSerial link, double homeLat, double homeLng, string logFolder = null, byte sysid = 1)
@@ -321,6 +321,7 @@ namespace Vehicle
                         }
                         _armed = true;
                         _armedAt = DateTime.UtcNow;
+                        _armedBootMs = _bootMs;
                         Text(MAV_SEVERITY.INFO, "Armed");
                         return MAV_RESULT.ACCEPTED;
                     }
@@ -397,13 +398,14 @@ namespace Vehicle
             {
                 capabilities = (ulong)(MAV_PROTOCOL_CAPABILITY.MISSION_FLOAT | MAV_PROTOCOL_CAPABILITY.MISSION_INT),
                 flight_sw_version = (1u << 24) | (14u << 16) | (2u << 8),
-                flight_custom_version = new byte[] { 0x1d, 0x5e, 0x9a, 0x3c, 0x00, 0x00, 0x00, 0x00 }
+                flight_custom_version = new byte[] { 0x9a, 0x3c, 0x5e, 0x1d, 0x77, 0x21, 0x4b, 0xc3 }
             });
         }
 
         void SendFlightInformation()
         {
-            ulong armed = _armed ? (ulong)(_armedAt - new DateTime(1970, 1, 1)).TotalMilliseconds * 1000 : 0;
+            // The arming time is given on the boot clock (ms), the clock ATTITUDE.time_boot_ms runs on.
+            ulong armed = _armed ? _armedBootMs : 0;
             Send(MAVLINK_MSG_ID.FLIGHT_INFORMATION, new mavlink_flight_information_t { time_boot_ms = _bootMs, arming_time_utc = armed, takeoff_time_utc = armed });
         }
 

@@ -7,15 +7,13 @@ using DarkUI.Controls;
 namespace torsaFen.Forms.CustomControls.MissionElementUi
 {
     /// <summary>
-    /// A numeric entry box with - and + buttons that step by Increment. Value is the number as invariant-culture
-    /// text; typed text is kept between MinValue and MaxValue and OnValueChanged fires when Enter is pressed,
-    /// the box is left or a step button is pressed.
+    /// A numeric entry box; the Up and Down keys and the mouse wheel step by Increment. Value is the number as
+    /// invariant-culture text; typed text is kept between MinValue and MaxValue and OnValueChanged fires when Enter
+    /// is pressed, the box is left or the value is stepped.
     /// </summary>
     public class CustomTextBox : UserControl
     {
         readonly DarkTextBox _box = new DarkTextBox { Dock = DockStyle.Fill, TextAlign = HorizontalAlignment.Center };
-        readonly DarkButton _minus = new DarkButton { Text = "-", Dock = DockStyle.Left, Width = 24, Padding = new Padding(0) };
-        readonly DarkButton _plus = new DarkButton { Text = "+", Dock = DockStyle.Right, Width = 24, Padding = new Padding(0) };
         string _value = "0";
 
         public event EventHandler OnValueChanged;
@@ -24,16 +22,15 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
         {
             Height = 21;
             Controls.Add(_box);
-            Controls.Add(_minus);
-            Controls.Add(_plus);
-            _minus.Click += (s, e) => Step(-Increment);
-            _plus.Click += (s, e) => Step(Increment);
             _box.KeyDown += (s, e) =>
             {
-                if (e.KeyCode != Keys.Enter) return;
+                if (e.KeyCode == Keys.Up) Step(Increment);
+                else if (e.KeyCode == Keys.Down) Step(-Increment);
+                else if (e.KeyCode == Keys.Enter) Commit();
+                else return;
                 e.SuppressKeyPress = true;
-                Commit();
             };
+            _box.MouseWheel += (s, e) => Step(e.Delta > 0 ? Increment : -Increment);
             _box.Leave += (s, e) => Commit();
         }
 
