@@ -17,7 +17,10 @@ namespace torsaFen.Tests
         [Fact]
         public void StartPath_BuildsEveryPanelTheMapAndTheMenus()
         {
-            using (var main = new MainView(false, true))
+            // The windows stay (hidden) for the rest of the run: their panels keep listening to the program's mission.
+            var main = new MainView(false, true);
+            main.Show();
+            try
             {
                 var titles = Docked(main.DockPanel).Select(c => c.DockText).ToList();
                 Assert.Contains("Artificial Horizon", titles);
@@ -34,24 +37,28 @@ namespace torsaFen.Tests
                 Assert.All(view, item => Assert.True(item.Checked));
                 Assert.True(main.Enabled);
             }
+            finally
+            {
+                main.Hide();
+            }
         }
 
         [Fact]
         public void WithoutLicence_TheMainWindowIsDisabledUnderTheActivationForm()
         {
-            using (var main = new MainView(false, false))
+            var main = new MainView(false, false);
+            main.Show();
+            var activation = Application.OpenForms.OfType<LicenseForm>().ToList();
+            try
             {
-                var activation = Application.OpenForms.OfType<LicenseForm>().ToList();
-                try
-                {
-                    Assert.False(main.Enabled);
-                    Assert.Single(activation);
-                    Assert.True(activation[0].Visible);
-                }
-                finally
-                {
-                    activation.ForEach(f => f.Dispose());
-                }
+                Assert.False(main.Enabled);
+                Assert.Single(activation);
+                Assert.True(activation[0].Visible);
+            }
+            finally
+            {
+                activation.ForEach(f => f.Dispose());
+                main.Hide();
             }
         }
     }
