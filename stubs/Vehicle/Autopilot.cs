@@ -300,7 +300,9 @@ namespace Vehicle
                 uint n = Math.Min(90, end > ofs ? end - ofs : 0);
                 var chunk = new byte[90];
                 if (n > 0) Array.Copy(data, ofs, chunk, 0, n);
-                Send(MAVLINK_MSG_ID.LOG_DATA, new mavlink_log_data_t { id = id, ofs = ofs, count = (byte)n, data = chunk });
+                // Log chunks go out as MAVLink 1 frames: never truncated, so every chunk is a whole 105-byte frame.
+                byte[] frame = _parser.GenerateMAVLinkPacket10(MAVLINK_MSG_ID.LOG_DATA, new mavlink_log_data_t { id = id, ofs = ofs, count = (byte)n, data = chunk }, _sysid, 1);
+                lock (_sendLock) _link.Write(frame, 0, frame.Length);
                 ofs += n;
                 if (n < 90) break;
             } while (ofs < end);

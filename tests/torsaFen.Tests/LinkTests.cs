@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Threading;
 using System.Linq;
 using System.Windows.Forms;
 using Communication;
@@ -19,10 +21,16 @@ namespace torsaFen.Tests
         readonly Autopilot _vehicle;
         readonly MAVLinkInterface _link;
 
+        readonly string _logs = Path.Combine(Path.GetTempPath(), "vehicle-logs-" + Guid.NewGuid());
+
         public LinkTests()
         {
             int port = ProgramFixture.FreePort();
-            _vehicle = new Autopilot(new CommUdp(new byte[0], port), 50.9787, 11.0328);
+            Directory.CreateDirectory(_logs);
+            var log = new byte[1000];
+            new Random(7).NextBytes(log);
+            File.WriteAllBytes(Path.Combine(_logs, "flight1.ulg"), log);
+            _vehicle = new Autopilot(new CommUdp(new byte[0], port), 50.9787, 11.0328, _logs);
             _vehicle.Start();
             _link = Connect(port);
             MainView.MavInterface = _link;
@@ -39,6 +47,7 @@ namespace torsaFen.Tests
         {
             _link.Close();
             _vehicle.Stop();
+            Directory.Delete(_logs, true);
             MainView.MavInterface = new MAVLinkInterface();
         }
 
@@ -111,6 +120,43 @@ namespace torsaFen.Tests
             {
                 silent.Close();
             }
+        }
+    
+        [Fact]
+        public void ModeChange_IsConfirmedByTheHeartbeatOrNot()
+        {
+            Assert.True(_link.setFlightModeAndValidate("RETURN"));
+            Assert.True(_link.setFlightModeAndValidate("LOITER"));
+            // Without a mission the vehicle stays out of MISSION.
+            Assert.False(_link.setFlightModeAndValidate("MISSION"));
+        }
+
+        class Progress : IProgressReporterDialog
+        {
+            public event EventHandler Aborted;
+            public void UpdateStatus(string status) { }
+            public void Abort() => Aborted?.Invoke(this, EventArgs.Empty);
+        }
+
+        [Fact]
+        public void LogDownload_GivesTheFileTheVehicleServed()
+        {
+            string target = Path.Combine(Path.GetTempPath(), "downloaded-" + Guid.NewGuid() + ".bin");
+            bool done = false;
+            // The main loop's part: reading what arrives while the download waits for it.
+            var reader = new Thread(() => { while (!done) if (_link.BaseStream.BytesToRead > 0) _link.ReadPacket(); else Thread.Sleep(5); });
+            reader.Start();
+            try
+            {
+                new LogDownloadController(_link).DownloadToFile(new Progress(), 1, target, 1000);
+            }
+            finally
+            {
+                done = true;
+                reader.Join();
+            }
+            Assert.Equal(File.ReadAllBytes(Path.Combine(_logs, "flight1.ulg")), File.ReadAllBytes(target));
+            File.Delete(target);
         }
     }
 }

@@ -14,6 +14,7 @@ namespace torsaFen.Tests
     {
         readonly string _config = Utilities.Settings.Instance.FileName;
         readonly string _layout = Path.Combine(Utilities.Settings.GetUserDataDirectory(), "dockpanel.config");
+        public static readonly string LogDir = Path.Combine(Path.GetTempPath(), "torsaFen-test-logs-" + Guid.NewGuid());
 
         public ProgramFixture()
         {
@@ -24,6 +25,7 @@ namespace torsaFen.Tests
                 "<settings>" +
                 "<setting key=\"OnlineCheckHosts\" value=\"127.0.0.1,127.0.0.1,127.0.0.1\" />" +
                 "<setting key=\"LicenseServer\" value=\"http://127.0.0.1:" + FreePort() + "/licence/\" />" +
+                "<setting key=\"LogDir\" value=\"" + LogDir + "\" />" +
                 "</settings>");
             Utilities.Settings.Instance.Load();
         }
