@@ -203,9 +203,9 @@ namespace torsaFen
             
             try
             {
-                // A failure while reading plugins, including a missing or bad dockpanel.config
-                // read by GetSerializationKeysFromConfig, skips the remaining plugins but does not
-                // stop startup.
+                // A failure while reading plugins, including a bad dockpanel.config read by
+                // GetSerializationKeysFromConfig, skips the remaining plugins but does not stop
+                // startup.
                 ReadPlugins();
             }
             catch { }
@@ -411,14 +411,15 @@ namespace torsaFen
         }
 
         /// <summary>
-        /// Throws if dockpanel.config is missing or unreadable. In the constructor this aborts
-        /// ReadPlugins through its empty catch.
+        /// No saved layout gives no keys. Throws if dockpanel.config is unreadable; in the
+        /// constructor this aborts ReadPlugins through its empty catch.
         /// </summary>
         List<string> GetSerializationKeysFromConfig()
         {
             string userAppDataPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
             string dirPath = userAppDataPath + Path.DirectorySeparatorChar + "torsaFen" + Path.DirectorySeparatorChar;
             string filename = Path.Combine(dirPath, "dockpanel.config");
+            if (!File.Exists(filename)) return new List<string>();
             DockPanelState state = SerializerHelper.Deserialize<DockPanelState>(filename);
             
             List<string> keys = new List<string>();

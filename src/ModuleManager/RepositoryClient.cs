@@ -35,7 +35,7 @@ namespace torsaFen.ModuleManager
 			client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
 			// make request
-			var endpoint = BASE_URI;
+			var endpoint = Utilities.Settings.Instance["ModuleRepository"] ?? BASE_URI;
 			var response = await client.GetAsync(endpoint);
 			// check statuscode
 			if(response.StatusCode == HttpStatusCode.OK)
