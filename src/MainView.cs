@@ -102,7 +102,8 @@ namespace torsaFen
                 isReloadRequested = true;
             }
                                 
-            var exeName = Process.GetCurrentProcess().MainModule.FileName;
+            // The program's own file: under Mono the process's main module is the runtime.
+            var exeName = System.Reflection.Assembly.GetEntryAssembly().Location;
             // Close runs before the new process starts, so the settings and dock layout are saved
             // first and the new instance reads them.
             Close();
@@ -2117,10 +2118,10 @@ namespace torsaFen
         }
 
         /// <summary>
-        /// These statics are shared by all panels and the theming code. isDayMode starts true while
-        /// InitUI applies the Night scheme.
+        /// These statics are shared by all panels and the theming code. isDayMode starts false,
+        /// matching the Night scheme that InitUI applies.
         /// </summary>
-        public static bool isDayMode = true;
+        public static bool isDayMode = false;
         public static bool isRadioLinkShow = false;
         public static bool isGuidedModeSet = false;
         public static bool drawAltitudeButtons = false;
