@@ -32,13 +32,19 @@ namespace torsaFen.Forms.Dialogs
             });
         }
 
+        /// <summary>The main window is built once the splash has been drawn; building it keeps the UI thread busy.</summary>
         protected override void OnShown(EventArgs e)
         {
             base.OnShown(e);
-            Refresh();
-            var main = new MainView(_startModuleManager);
-            main.Show();
-            Hide();
+            var start = new Timer { Interval = 300 };
+            start.Tick += (s, a) =>
+            {
+                start.Dispose();
+                var main = new MainView(_startModuleManager);
+                main.Show();
+                Hide();
+            };
+            start.Start();
         }
     }
 }
