@@ -28,7 +28,7 @@ namespace torsaFen.SeldaTra
             foreach (Control control in controls)
             {
                 control.BackColor = Map(control.BackColor);
-                control.ForeColor = Map(control.ForeColor);
+                control.ForeColor = MapFore(control.ForeColor);
                 if (control.ContextMenuStrip != null) ApplyTheme(control.ContextMenuStrip);
                 if (control is ToolStrip strip) ApplyTheme(strip);
                 ApplyTheme(control.Controls);
@@ -38,12 +38,19 @@ namespace torsaFen.SeldaTra
         void ApplyTheme(ToolStrip strip)
         {
             strip.BackColor = Map(strip.BackColor);
-            strip.ForeColor = Map(strip.ForeColor);
+            strip.ForeColor = MapFore(strip.ForeColor);
             foreach (ToolStripItem item in strip.Items)
             {
                 item.BackColor = Map(item.BackColor);
-                item.ForeColor = Map(item.ForeColor);
+                item.ForeColor = MapFore(item.ForeColor);
             }
+        }
+
+        /// <summary>A text colour of either scheme gets the text colour of Theme; white text (group box titles) stays.</summary>
+        Color MapFore(Color c)
+        {
+            int argb = c.ToArgb();
+            return argb == NightFore.ToArgb() || argb == DayFore.ToArgb() ? ForeColor : c;
         }
 
         Color Map(Color c)

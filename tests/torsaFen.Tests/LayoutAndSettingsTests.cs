@@ -71,5 +71,33 @@ namespace torsaFen.Tests
                 next.Hide();
             }
         }
+
+        [Fact]
+        public void DayNight_RecoloursTheMapAndThePanelsAndBack()
+        {
+            var main = new MainView(false, true);
+            main.Show();
+            var dayNight = main.TopMenuToolStrip.Items.OfType<ToolStripButton>().Single(b => b.Text == "Day/Night");
+            var telemetry = main.DockPanel.Controls.Cast<Control>()
+                .SelectMany(region => region.Controls.Cast<Control>()).SelectMany(group => group.Controls.OfType<DarkUI.Docking.DarkDockContent>())
+                .Single(c => c.DockText == "Telemetry");
+            var nightBack = telemetry.BackColor;
+            try
+            {
+                dayNight.PerformClick();
+                Assert.True(MainView.isDayMode);
+                Assert.Equal(Color.FromArgb(240, 240, 240).ToArgb(), MainView._dockMap.BackColor.ToArgb());
+                Assert.Equal(Color.FromArgb(240, 240, 240).ToArgb(), telemetry.BackColor.ToArgb());
+
+                dayNight.PerformClick();
+                Assert.False(MainView.isDayMode);
+                Assert.Equal(nightBack.ToArgb(), telemetry.BackColor.ToArgb());
+            }
+            finally
+            {
+                if (MainView.isDayMode) dayNight.PerformClick();
+                main.Hide();
+            }
+        }
     }
 }
