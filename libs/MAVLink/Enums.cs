@@ -75,8 +75,6 @@ public partial class MAVLink
         MAV_MISSION_OPERATION_CANCELLED = 15,
     }
 
-    public enum MAV_MISSION_TYPE : byte { MISSION = 0, FENCE = 1, RALLY = 2, ALL = 255 }
-
     public enum MAV_MODE_FLAG : byte
     {
         CUSTOM_MODE_ENABLED = 1,

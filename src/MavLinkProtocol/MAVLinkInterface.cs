@@ -246,7 +246,7 @@ namespace MavLinkProtocol
 
         public void RequestParam(string name, Action<MAVLinkParam> callback)
         {
-            Func<MAVLinkMessage, bool> isIt = p => p.msgid == (uint)MAVLINK_MSG_ID.PARAM_VALUE && ParamName(p.ToStructure<mavlink_param_value_t>().param_id) == name;
+            var isIt = ParamValueOf(name);
             Forget(isIt);
             for (int attempt = 0; attempt < Retries; attempt++)
             {
@@ -265,6 +265,9 @@ namespace MavLinkProtocol
             }
         }
 
+        static Func<MAVLinkMessage, bool> ParamValueOf(string name) =>
+            p => p.msgid == (uint)MAVLINK_MSG_ID.PARAM_VALUE && ParamName(p.ToStructure<mavlink_param_value_t>().param_id) == name;
+
         /// <summary>
         /// Writes a parameter and returns whether the vehicle confirmed the new value. Without force only a
         /// parameter that was read before is written.
@@ -274,7 +277,7 @@ namespace MavLinkProtocol
             var known = MAV.param[name];
             if (known == null && !force) return false;
             var type = known?.Type ?? MAV_PARAM_TYPE.REAL32;
-            Func<MAVLinkMessage, bool> isIt = p => p.msgid == (uint)MAVLINK_MSG_ID.PARAM_VALUE && ParamName(p.ToStructure<mavlink_param_value_t>().param_id) == name;
+            var isIt = ParamValueOf(name);
             Forget(isIt);
             for (int attempt = 0; attempt < Retries; attempt++)
             {

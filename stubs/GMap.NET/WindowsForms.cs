@@ -281,8 +281,25 @@ namespace GMap.NET.WindowsForms
 
         public void ReloadMap() { InvalidateSafe(); }
 
-        /// <summary>Geocoding needs an outside server: nothing is found and the view stays where it is.</summary>
-        public bool SetPositionByKeywords(string keys) { return false; }
+        /// <summary>
+        /// Geocoding needs an outside server: this looks the place (the text before the first comma) up in places.csv
+        /// beside this library instead. An unknown place leaves the view where it is.
+        /// </summary>
+        public bool SetPositionByKeywords(string keys)
+        {
+            string file = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(GMapControl).Assembly.Location), "places.csv");
+            if (string.IsNullOrEmpty(keys) || !System.IO.File.Exists(file)) return false;
+            string place = keys.Split(',')[0].Trim();
+            foreach (var line in System.IO.File.ReadLines(file).Skip(1))
+            {
+                var cells = line.Split(',');
+                if (cells.Length < 3 || !cells[0].Equals(place, StringComparison.OrdinalIgnoreCase)) continue;
+                Position = new PointLatLng(double.Parse(cells[1], System.Globalization.CultureInfo.InvariantCulture),
+                    double.Parse(cells[2], System.Globalization.CultureInfo.InvariantCulture));
+                return true;
+            }
+            return false;
+        }
 
         /// <summary>Centres on the markers of the overlay with this id at the largest zoom that shows them all.</summary>
         public bool ZoomAndCenterMarkers(string overlayId)

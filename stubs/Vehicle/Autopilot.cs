@@ -75,10 +75,6 @@ namespace Vehicle
         static KeyValuePair<string, KeyValuePair<float, MAV_PARAM_TYPE>> P(string name, float value, bool integer = false) =>
             new KeyValuePair<string, KeyValuePair<float, MAV_PARAM_TYPE>>(name, new KeyValuePair<float, MAV_PARAM_TYPE>(value, integer ? MAV_PARAM_TYPE.INT32 : MAV_PARAM_TYPE.REAL32));
 
-        public bool Armed { get { lock (_state) return _armed; } }
-        public uint CustomMode { get { lock (_state) return _customMode; } }
-        /// <summary>A copy of one stored list (0 mission, 1 fence, 2 rally).</summary>
-        public List<mavlink_mission_item_int_t> GetList(int type) { lock (_state) return new List<mavlink_mission_item_int_t>(_lists[type]); }
         public double GetParam(string name) { lock (_state) return _params[name].Key; }
 
         public void Start()
@@ -386,8 +382,10 @@ namespace Vehicle
         {
             if (_armed)
             {
-                var hi = _params["LND_FLIGHT_T_LO"];
-                _params["LND_FLIGHT_T_LO"] = new KeyValuePair<float, MAV_PARAM_TYPE>(hi.Key + (float)(DateTime.UtcNow - _armedAt).TotalSeconds * 1e6f, hi.Value);
+                var lo = _params["LND_FLIGHT_T_LO"];
+                _params["LND_FLIGHT_T_LO"] = new KeyValuePair<float, MAV_PARAM_TYPE>(lo.Key + (float)(DateTime.UtcNow - _armedAt).TotalSeconds * 1e6f, lo.Value);
+                var count = _params["LND_FLIGHT_COUNT"];
+                _params["LND_FLIGHT_COUNT"] = new KeyValuePair<float, MAV_PARAM_TYPE>(count.Key + 1, count.Value);
                 Text(MAV_SEVERITY.INFO, "Disarmed");
             }
             _armed = false;
