@@ -396,8 +396,8 @@ namespace torsaFen
             else
                 _dockMap.MainMap.Zoom = 7;
 
-            // A saved empty port name falls back to "AUTO".
-            if (Settings.Instance["PortName"] != "")
+            // A missing or empty port name falls back to "AUTO".
+            if (!string.IsNullOrEmpty(Settings.Instance["PortName"]))
                 CMB_ConnectionDropDown.Text = Settings.Instance["PortName"];
             else
                 CMB_ConnectionDropDown.Text = "AUTO";

@@ -1,13 +1,51 @@
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
+using System.Windows.Forms;
+using DarkUI.Docking;
 using FenvaRa;
 using Xunit;
 
 namespace torsaFen.Tests
 {
+    /// <summary>A plug-in with its own top-level menu: the program loads it from this test assembly, copied into Plugins/.</summary>
+    public class MenuPlugin : IPlugin
+    {
+        public DarkToolWindow pluginUI { get; set; }
+        public bool isWidget => false;
+        public string Name => "Menu plugin";
+        public string MenuPath => "Test plugins/Menu plugin";
+        public string gcsVersion => "1.0.0";
+        public bool isLicenseValidated { get; set; }
+        public void RunOnStart() { }
+        public void RunOnClose() { }
+        public void Run() { }
+    }
+
     [Collection("Program")]
     public class PluginTests
     {
+        [Fact]
+        public void MenuPlugin_IsLoadedOnAConfigWithoutPortName()
+        {
+            string plugins = Path.Combine(Directory.GetCurrentDirectory(), "Plugins");
+            Directory.CreateDirectory(plugins);
+            File.Copy(typeof(MenuPlugin).Assembly.Location, Path.Combine(plugins, "MenuPlugin.dll"));
+            Utilities.Settings.Instance["PortName"] = null;
+            var main = new MainView(false, true);
+            main.Show();
+            try
+            {
+                var menu = main.TopMenuToolStrip.Items.OfType<ToolStripDropDownButton>().Single(m => m.Text == "Test plugins");
+                Assert.Equal("Menu plugin", menu.DropDownItems[0].Text);
+            }
+            finally
+            {
+                main.Hide();
+                Directory.Delete(plugins, true);
+            }
+        }
+
         [Theory]
         [InlineData("1.0.0", "1.0.0", true)]
         [InlineData("2.0.0", "1.9.9", true)]
