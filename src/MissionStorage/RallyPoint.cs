@@ -22,8 +22,8 @@ namespace torsaFen.MissionStorage
 
         public RallyPoint(Utilities.PointLatLngAlt pt)
         {
-            // Only position is copied. The command and frame keep the Locationwp defaults.
-            Waypoint = new Locationwp() { lat = pt.Lat, lng = pt.Lng, alt = (float)pt.Alt };
+            // The command and frame are those of a rally point placed on the map.
+            Waypoint = new Locationwp() { lat = pt.Lat, lng = pt.Lng, alt = (float)pt.Alt, id = (ushort)MAVLink.MAV_CMD.RALLY_POINT, frame = (byte)MAVLink.MAV_FRAME.GLOBAL_RELATIVE_ALT };
         }
     }
 }

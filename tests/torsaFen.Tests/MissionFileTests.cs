@@ -61,6 +61,7 @@ namespace torsaFen.Tests
                 Assert.Equal(4, fences.Single(f => f.Waypoint.id == (ushort)MAV_CMD.FENCE_POLYGON_VERTEX_INCLUSION).Bounds.Count);
                 Assert.Equal(75, fences.Single(f => f.Waypoint.id == (ushort)MAV_CMD.FENCE_CIRCLE_EXCLUSION).Waypoint.p1);
                 Assert.Equal(50.97, loaded.GetRallyPoints().Single().Waypoint.lat, 5);
+                Assert.Equal((ushort)MAV_CMD.RALLY_POINT, loaded.GetRallyPoints().Single().Waypoint.id);
             }
             finally
             {
