@@ -23,7 +23,8 @@ namespace MavLinkProtocol
         public MAVLinkParamList param { get; } = new MAVLinkParamList();
         public byte sysid { get; internal set; }
         public byte compid { get; internal set; }
-        public DateTime lastvalidpacket { get; internal set; }
+        /// <summary>Counts from the moment this state is made, so a link that never receives a packet counts as lost.</summary>
+        public DateTime lastvalidpacket { get; internal set; } = DateTime.Now;
 
         public event EventHandler<MAVLinkMessage> OnPacketReceived;
 

@@ -115,6 +115,9 @@ namespace torsaFen.Tests
                 Assert.Throws<TimeoutException>(() => silent.getWaypointCount(0));
                 silent.RequestParam("NAV_LOITER_RAD");
                 Assert.Null(silent.MAV.param["NAV_LOITER_RAD"]);
+                // Nothing received since the link was made counts as telemetry lost.
+                silent.MAV.cs.UpdateCurrentState(true, silent, silent.MAV);
+                Assert.InRange(silent.MAV.cs.telemetryLostSeconds, 3, 120);
             }
             finally
             {
