@@ -463,16 +463,6 @@ namespace GMap.NET.WindowsForms
             Invalidate();
         }
 
-        protected override void OnMouseLeave(EventArgs e)
-        {
-            base.OnMouseLeave(e);
-            if (_hovered == null) return;
-            var old = _hovered;
-            _hovered = null;
-            OnMarkerLeave?.Invoke(old);
-            Invalidate();
-        }
-
         protected override void OnMouseClick(MouseEventArgs e)
         {
             base.OnMouseClick(e);
