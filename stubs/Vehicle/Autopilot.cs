@@ -170,6 +170,9 @@ namespace Vehicle
                     var cmd = packet.ToStructure<mavlink_command_long_t>();
                     var result = Command(cmd);
                     Send(MAVLINK_MSG_ID.COMMAND_ACK, new mavlink_command_ack_t { command = cmd.command, result = (byte)result, target_system = packet.sysid, target_component = packet.compid });
+                    // A reboot goes silent once its ack is out.
+                    if (cmd.command == (ushort)MAV_CMD.PREFLIGHT_REBOOT_SHUTDOWN && result == MAV_RESULT.ACCEPTED)
+                        _silentUntil = DateTime.Now.AddSeconds(3);
                     break;
                 case MAVLINK_MSG_ID.MISSION_REQUEST_LIST:
                     var list = packet.ToStructure<mavlink_mission_request_list_t>();
@@ -365,7 +368,6 @@ namespace Vehicle
                 case MAV_CMD.PREFLIGHT_REBOOT_SHUTDOWN:
                     if (_armed) return MAV_RESULT.DENIED;
                     Text(MAV_SEVERITY.NOTICE, "Rebooting");
-                    _silentUntil = DateTime.Now.AddSeconds(3);
                     return MAV_RESULT.ACCEPTED;
                 default:
                     return MAV_RESULT.UNSUPPORTED;
