@@ -13,9 +13,9 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Net;
-using System.Reflection;
 using System.Text;
 using System.Xml.Linq;
+using Mono.Cecil;
 
 namespace Services
 {
@@ -117,10 +117,11 @@ namespace Services
                         s.CopyTo(m);
                         bytes = m.ToArray();
                     }
-                    var assembly = Assembly.ReflectionOnlyLoad(bytes);
-                    var attributes = CustomAttributeData.GetCustomAttributes(assembly);
+                    // Read from the archive's bytes on every request, so a newer zip of a module is listed with its own version.
+                    var assembly = AssemblyDefinition.ReadAssembly(new MemoryStream(bytes));
+                    var attributes = assembly.CustomAttributes;
                     Func<string, string> attribute = n => attributes.Where(a => a.AttributeType.Name == n).Select(a => a.ConstructorArguments[0].Value as string).FirstOrDefault() ?? "";
-                    var name = assembly.GetName();
+                    var name = assembly.Name;
                     string guid = attribute("GuidAttribute");
                     entries.Add("{" + string.Join(",", new[]
                     {
