@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using torsaFen.Forms.Docking;
 using torsaFen.MissionStorage;
 using Utilities;
 using Xunit;
@@ -106,6 +108,30 @@ namespace torsaFen.Tests
             mission.Redo();
             Assert.Equal(50.995, mission.GetWaypoint(1).Waypoint.lat);
             Assert.Equal(80, mission.GetWaypoint(1).Waypoint.alt);
+        }
+
+        [Fact]
+        public void MapClick_OnAnEmptyMission_MakesATakeoffButKeepsARallyPoint()
+        {
+            var main = new MainView(false, true);
+            main.Show();
+            try
+            {
+                var addOnMap = typeof(DockMap).GetMethod("AddWPToMap", BindingFlags.NonPublic | BindingFlags.Instance);
+                MainView.Mission.ClearMission();
+                MainView.Mission.ClearRallyPoints();
+                MainView._dockMap.SelectedTool = DockMap.gdPlannerTools.RALLY;
+                addOnMap.Invoke(MainView._dockMap, new object[] { 50.97, 11.01, 100 });
+                MainView._dockMap.SelectedTool = DockMap.gdPlannerTools.WAYPOINT;
+                addOnMap.Invoke(MainView._dockMap, new object[] { 50.98, 11.02, 100 });
+
+                Assert.Equal((ushort)MAV_CMD.RALLY_POINT, MainView.Mission.GetRallyPoints().Single().Waypoint.id);
+                Assert.Equal((ushort)MAV_CMD.VTOL_TAKEOFF, MainView.Mission.GetWaypoint(0).Waypoint.id);
+            }
+            finally
+            {
+                main.Hide();
+            }
         }
 
         [Fact]

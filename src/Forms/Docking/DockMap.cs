@@ -1544,6 +1544,8 @@ namespace torsaFen.Forms.Docking
                     break;
                 case gdPlannerTools.RALLY:
                     {
+                        // Set again for the same reason as the fence id above.
+                        location.id = (ushort)MAVLink.MAV_CMD.RALLY_POINT;
                         MainView.Mission.AddRally(location);
                     }
                     break;
