@@ -938,8 +938,8 @@ namespace torsaFen
             // Falls back to the system report while the mount value is NaN.
             get
             {
-                if (!float.IsNaN(_mount_orientation.yaw))
-                    return _mount_orientation.yaw;
+                if (!float.IsNaN(_mount_orientation.roll))
+                    return _mount_orientation.roll;
                 else return _sys_report.roll;
             }
         }
@@ -1128,7 +1128,9 @@ namespace torsaFen
                 // Asin yields NaN when the crosswind exceeds the apparent airspeed. That NaN ends
                 // as a 0 result.
                 double _trueAirspeedCorrectionAngle = Math.Asin(_WindSpeedRelative / _Airspeed_Apparent) * (180.0 / Math.PI); // get correction angle, may produce NaN
-                double _effectiveWindSpeed = _WindSpeed * Math.Sin((_angleFromUAVtoWindReverted * (Math.PI / 180)) - (_trueAirspeedCorrectionAngle * (Math.PI / 180))) / Math.Sin(_trueAirspeedCorrectionAngle * (Math.PI / 180)); // get relative headwind
+                // The speed along the course, airspeed less the headwind part. It equals the wind
+                // triangle's sine rule, but stays defined with no crosswind or no wind at all.
+                double _effectiveWindSpeed = _Airspeed_Apparent * Math.Cos(_trueAirspeedCorrectionAngle * (Math.PI / 180)) - _WindSpeed * Math.Cos(_angleFromUAVtoWindReverted * (Math.PI / 180)); // get relative headwind
                 
                 double _MyForecast = _DistanceHome / _effectiveWindSpeed;
                 if (Double.IsNaN(_MyForecast))

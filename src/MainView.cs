@@ -261,11 +261,11 @@ namespace torsaFen
             }
 
             // This handler is added in the constructor, after the designer wired
-            // MainView_FormClosing, so it runs after the close prompt and also when that prompt
-            // cancels the close.
+            // MainView_FormClosing, so it runs after the close prompt; a cancelled close keeps
+            // the plan set above.
             FormClosing += (sender, e) =>
             {
-                if(plan != null)
+                if(plan != null && !e.Cancel)
                     pmp.SetActive(plan);
             };
         }
@@ -343,7 +343,7 @@ namespace torsaFen
                         // (0, 0), so the saved position is still found on that screen.
                         // Non-maximized windows use an offset of zero.
                         if (screen.Bounds.Contains(new Point(locX - (Math.Sign(locX) * yoffset),
-                            locY + (Math.Sign(locY) * yoffset))))
+                            locY - (Math.Sign(locY) * yoffset))))
                         {
                             // The saved location is applied only if it lies on a connected screen.
                             // Otherwise Windows places the form, so a monitor that has been
@@ -1420,6 +1420,7 @@ namespace torsaFen
                         if (sysID <= 0 || sysID > 255)
                         {
                             DarkMessageBox.ShowError("Wrong UAV system ID. (must be in range 1-255)", "System ID error", DarkDialogButton.Ok);
+                            return;
                         }
                         
                     }
@@ -1858,6 +1859,7 @@ namespace torsaFen
                 sf.DefaultExt = ".csv";
                 sf.FileName = "export";
                 DialogResult result = sf.ShowDialog();
+                if (result != DialogResult.OK) return;
                 Mission.SaveToFile_CSV(sf.FileName);
             }
         }
@@ -1870,6 +1872,7 @@ namespace torsaFen
                 sf.DefaultExt = ".plan";
                 sf.FileName = Mission.MissionFilename.Length > 0 ? Mission.MissionFilename : "untitled";
                 DialogResult result = sf.ShowDialog();
+                if (result != DialogResult.OK) return;
                 Mission.SaveToFile(sf.FileName);
                 Text = MainFormTitle + getAppVersion() + "  [" + Mission.MissionFilename + "]";
             }

@@ -122,7 +122,7 @@ namespace torsaFen
         /// </summary>
         public void CleanQueue()
         {
-            SpeechMessages.Clear();
+            lock (SpeechMessages) SpeechMessages.Clear();
         }
 
         /// <summary>
@@ -136,7 +136,7 @@ namespace torsaFen
             if (SpeechThreadRun == true)
             {
                 if (message.Length <= 0) return;
-                SpeechMessages.Add(message);
+                lock (SpeechMessages) SpeechMessages.Add(message);
             }
         }
 
@@ -146,11 +146,21 @@ namespace torsaFen
             while(SpeechThreadRun != false)
             {
                 //Check If New Messages Inserted
-                if(SpeechMessages.Count > 0)
+                string message = null;
+                lock (SpeechMessages)
+                {
+                    if (SpeechMessages.Count > 0)
+                    {
+                        // The first message is taken off the queue, so each one is spoken once.
+                        message = SpeechMessages[0];
+                        SpeechMessages.RemoveAt(0);
+                    }
+                }
+                if (message != null)
                 {
                     // Speak is synchronous, so one pass can take as long as the message plus the
                     // one-second sleep.
-                    SpeechSynth.Speak(SpeechMessages[0]);
+                    SpeechSynth.Speak(message);
                 }
 
                 //Thread Interval

@@ -83,7 +83,7 @@ namespace torsaFen
             {
                 // Any failure, including a bad response or an XML error, is logged as a missing
                 // connection and returns false.
-                String url = Server + CurrentUrl.Replace("@LOC@", location);
+                String url = Server + CurrentUrl.Replace("@LOC@", Uri.EscapeDataString(location));
                 GetFormattedXml(url);
                 return true;
             }

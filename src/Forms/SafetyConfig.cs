@@ -100,7 +100,7 @@ namespace torsaFen.Forms
         {
             InitializeComponent();
             // The panel is filled, wired and given tooltips only when the parameter request
-            // reports success; otherwise the controls keep their designer defaults.
+            // reports success; otherwise the controls keep their designer defaults and the user is told.
             if (RequestSafetyParams())
             {
                 UpdateUI();
@@ -109,11 +109,13 @@ namespace torsaFen.Forms
             }
             else
             {
+                DarkMessageBox.ShowError("Not all safety parameters were received from the UAV.", "Communication error", DarkDialogButton.Ok);
             }
         }
 
         /// <summary>
-        /// This blocks until every parameter the panel needs has been received, then returns true.
+        /// This blocks until every parameter the panel needs has been received, then returns true,
+        /// or returns false when some are still missing after three passes.
         /// </summary>
         private bool RequestSafetyParams()
         {
@@ -139,10 +141,10 @@ namespace torsaFen.Forms
             string[] keys = new string[requests.Keys.Count];
             requests.Keys.CopyTo(keys, 0);
 
-            // This loop exits only once every listed key has a value in the parameter table. Each
-            // pass requests just the keys that are still missing, so a parameter that never
-            // arrives keeps the constructor waiting here.
-            while (true)
+            // This loop exits once every listed key has a value in the parameter table, or after
+            // three passes. Each pass requests just the keys that are still missing, each with the
+            // link's own retries, so a parameter that never arrives ends the wait.
+            for (int pass = 0; pass < 3; pass++)
             {
                 for (int i = 0; i < keys.Length; i++)
                 {
@@ -157,7 +159,7 @@ namespace torsaFen.Forms
                 else break;
             }
 
-            return true;
+            return !requests.ContainsValue(false);
         }
 
         private void SetTooltips()
@@ -173,12 +175,12 @@ namespace torsaFen.Forms
             uiToolTip.SetToolTip(this.ToolTipIcon_2,
                                     "Return to a planned mission landing, if available, via direct path, \r\n" +
                                     "else return to home via direct path.");
-            uiToolTip.SetToolTip(this.ToolTipIcon_21,
+            uiToolTip.SetToolTip(this.ToolTipIcon_22,
                                     "This return type uses the mission (if defined) to provide a safe return path, \r\n" +
                                     "and the mission landing pattern (if defined) to provide landing behaviour. \r\n" +
                                     "If there is a mission but no mission landing pattern, the mission is flown in reverse. \r\n" +
                                     "Rally points, if any, are ignored.");
-            uiToolTip.SetToolTip(this.ToolTipIcon_22,
+            uiToolTip.SetToolTip(this.ToolTipIcon_23,
                                     "Return via direct path to closest destination: home, start of mission \r\n" +
                                     "landing pattern or safe point. If the destination is a mission landing pattern, follow the pattern to land.");
             uiToolTip.SetToolTip(this.ToolTipIcon_3,

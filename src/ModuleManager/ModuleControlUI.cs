@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.IO;
 using System.IO.Compression;
 using System.Net;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Newtonsoft;
 
@@ -105,14 +106,18 @@ namespace torsaFen.ModuleManager
 
 		private void BTN_Update_Click(object sender, EventArgs e)
 		{
-			this.DownloadModuleAndExtract();
+			Task.Run(() => this.DownloadModuleAndExtract());
 			this.BTN_Update.Visible = false;
 		}
 
 		private void BTN_Install_Click(object sender, EventArgs e)
 		{
-			if (this.DownloadModuleAndExtract())
-				this.IsInstalled = true;
+			// The download and extraction run off the UI thread, which shows their progress.
+			Task.Run(() =>
+			{
+				if (this.DownloadModuleAndExtract())
+					this.BeginInvoke(new MethodInvoker(() => this.IsInstalled = true));
+			});
 			this.BTN_Update.Visible = false;
 		}
 
@@ -128,7 +133,7 @@ namespace torsaFen.ModuleManager
 		{
 			if (!MainView.AdminPrivilegesGranted)
 			{
-				MainView.GetInstance().ExecuteAsAdmin();
+				this.Invoke(new MethodInvoker(() => MainView.GetInstance().ExecuteAsAdmin()));
 				return false;
 			}
 
@@ -140,8 +145,8 @@ namespace torsaFen.ModuleManager
 					this.LBL_Title.Text = this._title + " - Downloading...";
 				}));
 
-				WebClient webClient = new WebClient();
-				webClient.DownloadFile(new Uri(this.ModulePathRemote), filePath);
+				using (WebClient webClient = new WebClient())
+					webClient.DownloadFile(new Uri(this.ModulePathRemote), filePath);
 
 				this.BeginInvoke(new MethodInvoker(() =>
 				{
@@ -170,7 +175,13 @@ namespace torsaFen.ModuleManager
 			}
 			catch(Exception)
 			{
-				
+				// Without a downloaded archive there is nothing to extract later.
+				if (!File.Exists(filePath))
+				{
+					this.BeginInvoke(new MethodInvoker(() => this.LBL_Title.Text = this._title + " - Download failed."));
+					this.ToggleProgressBar(false, 0);
+					return false;
+				}
 				const string path = "to_be_updated.txt";
 				if (!File.Exists(path))
 				{

@@ -79,7 +79,7 @@ namespace torsaFen.ModuleManager
 
 			foreach(ModuleData module in modulesAvailable)
 			{
-				bool isInstalled = modulesInstalled.Exists(x => x.ToLower().Contains(module.ProductName.ToLower()));
+				bool isInstalled = modulesInstalled.Exists(x => System.IO.Path.GetFileNameWithoutExtension(x).ToLower() == module.ProductName.ToLower());
 
 				string installedVersion = string.Empty;
 
@@ -87,7 +87,7 @@ namespace torsaFen.ModuleManager
 				{
 					if(FenvaRa.PluginLoader.InstalledPluginsInfo != null)
 					{
-						FenvaRa.PluginInfo pluginInfo = FenvaRa.PluginLoader.InstalledPluginsInfo.Find(item => item.PluginFileName.ToLower().Contains(module.ProductName.ToLower()));
+						FenvaRa.PluginInfo pluginInfo = FenvaRa.PluginLoader.InstalledPluginsInfo.Find(item => item.PluginFileName.ToLower() == module.ProductName.ToLower() + ".dll");
 						if (pluginInfo != null)
 							installedVersion = pluginInfo.PluginVersion;
 					}

@@ -80,6 +80,32 @@ namespace torsaFen.Tests
             Assert.Equal(50, passes.First(p => p.Tag == "SM").GetDistance(passes.Last(p => p.Tag == "ME")), 0);
         }
 
+        [Fact]
+        public void PolygonArea_LeavesTheCallersListAsItWas()
+        {
+            var open = new List<PointLatLngAlt> { Centre, Centre.gps_offset(400, 0), Centre.gps_offset(400, 300), Centre.gps_offset(0, 300) };
+            var closed = open.Concat(new[] { Centre }).ToList();
+            var single = new List<PointLatLngAlt> { Centre };
+
+            Assert.InRange(GridHelpers.CalculatePolygonArea(open), 119000, 121000);
+            Assert.Equal(GridHelpers.CalculatePolygonArea(open), GridHelpers.CalculatePolygonArea(closed), 3);
+            Assert.Equal(0, GridHelpers.CalculatePolygonArea(single));
+            Assert.Equal(4, open.Count);
+            Assert.Equal(5, closed.Count);
+            Assert.Single(single);
+        }
+
+        [Fact]
+        public void FlightTimeHome_WithNoCrosswindIsDistanceOverGroundSpeed()
+        {
+            // At sea level the apparent airspeed is the airspeed, so 1000 m at 20 m/s take 50 s.
+            Assert.Equal(50, CurrentState.ComputeFlightTimeToHome(0, 20, 0, 0, 90, 1000), 0);
+            // Wind straight along the course gives what the slightest crosswind beside it gives.
+            double along = CurrentState.ComputeFlightTimeToHome(0, 20, 90, 5, 90, 1000);
+            Assert.True(along > 0);
+            Assert.Equal(CurrentState.ComputeFlightTimeToHome(0, 20, 90.01, 5, 90, 1000), along, 1);
+        }
+
         [Theory]
         [InlineData("12", 1, 65000, true, false, true)]
         [InlineData("12,5", -999, 999, true, true, true)]
