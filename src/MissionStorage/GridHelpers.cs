@@ -19,7 +19,8 @@ namespace torsaFen.MissionStorage
 
             if (polygon.Count == 0) return 0;
 
-            if (polygon[0] != polygon[polygon.Count - 1])
+            bool closedHere = polygon[0] != polygon[polygon.Count - 1];
+            if (closedHere)
                 polygon.Add(polygon[0]);
 
             CoordinateTransformationFactory ctfac = new CoordinateTransformationFactory();
@@ -50,7 +51,7 @@ namespace torsaFen.MissionStorage
 
             double answer = (prod1 - prod2) / 2;
 
-            if(polygon[0] == polygon[polygon.Count - 1])
+            if(closedHere)
                 polygon.RemoveAt(polygon.Count - 1);
 
             return Math.Abs(answer);

@@ -80,9 +80,8 @@ namespace torsaFen.MissionStorage
             {
                 int wpIndex = GetWaypointIndexByTag(e.ItemID);
 
-                // Index 0 is excluded by the > 0 test, so modifying a grid at position 0 does not
-                // renumber tags.
-                if (wpIndex > 0 && wpIndex < _waypoints.Count)
+                // A grid at any position, the first one included, renumbers the tags.
+                if (wpIndex >= 0 && wpIndex < _waypoints.Count)
                 {
                     if (_waypoints[wpIndex] is SurveyMissionItem || _waypoints[wpIndex] is CorridorMissionItem)
                     {
@@ -1505,10 +1504,10 @@ namespace torsaFen.MissionStorage
                         case (MAV_MISSION_RESULT.MAV_MISSION_INVALID_SEQUENCE): // wrong sequence
                             // Setting a to the requested number minus one means the loop's a++
                             // resends exactly the item the autopilot asked for. The value is
-                            // clamped so that a request for item 0 does not make a negative.
+                            // clamped at -1, so a request for item 0 resends item 0.
                             a = (int)port.getRequestedWPNo() -1; // resend requested wp
-                            if (a < 0)
-                                a = 0;
+                            if (a < -1)
+                                a = -1;
                             break;
                         case (MAV_MISSION_RESULT.MAV_MISSION_DENIED):
                             DarkMessageBox.ShowError("Upload waypoints error. Denied.", "Mission upload error.",

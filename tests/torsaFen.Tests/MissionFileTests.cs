@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
+using torsaFen.Forms.CustomControls.MissionElementUi;
 using torsaFen.Forms.Docking;
 using torsaFen.MissionStorage;
 using Utilities;
@@ -126,12 +128,84 @@ namespace torsaFen.Tests
                 addOnMap.Invoke(MainView._dockMap, new object[] { 50.98, 11.02, 100 });
 
                 Assert.Equal((ushort)MAV_CMD.RALLY_POINT, MainView.Mission.GetRallyPoints().Single().Waypoint.id);
+                Assert.Equal((float)srtm.getAltitude(50.97, 11.01, 16).alt, MainView.Mission.GetRallyPoints().Single().Waypoint.alt);
                 Assert.Equal((ushort)MAV_CMD.VTOL_TAKEOFF, MainView.Mission.GetWaypoint(0).Waypoint.id);
             }
             finally
             {
                 main.Hide();
             }
+        }
+
+        [Fact]
+        public void CoordinateField_WithOnlyASign_AppliesNothing()
+        {
+            var main = new MainView(false, true);
+            main.Show();
+            try
+            {
+                var manager = MainView._dockWpManager;
+                var latInput = (TextBox)typeof(DockWaypointManager).GetField("LatInput", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager);
+                latInput.Text = "-";
+                // The Enter key on a field holding no number leaves the handler without an exception.
+                typeof(DockWaypointManager).GetMethod("onLatLonInputKeyPress", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(manager, new object[] { latInput, new KeyPressEventArgs('\r') });
+            }
+            finally
+            {
+                main.Hide();
+            }
+        }
+
+        [Fact]
+        public void GridAsFirstItem_RenumbersTheTagsAfterItWhenModified()
+        {
+            var mission = new Mission();
+            mission.AddWP(Wp(MAV_CMD.SURVEY_BOX, 50.995, 11.04, 100));
+            mission.AddWP(Wp(MAV_CMD.WAYPOINT, 50.99, 11.05, 60));
+            var survey = (SurveyMissionItem)mission.GetWaypoint(0);
+            survey.Spacing /= 2;
+            survey.Update();
+            mission.ForceMissionUpdate(0);
+
+            Assert.Equal(mission.GeneratePlainMission().Count - 1, mission.GetWaypoint(1).WaypointTag);
+        }
+
+        [Fact]
+        public void SurveyEditor_ShowsRecomputedDistancesInDisplayUnits()
+        {
+            MainView.UnitsConverter = MainView.UnitsConverter ?? new UnitsConverter();
+            var units = MainView.UnitsConverter.GetUnitsType;
+            MainView.UnitsConverter.Initialize(UNITS_TYPE.IMPERIAL);
+            try
+            {
+                MainView.Mission.ClearMission();
+                MainView.Mission.AddWP(Wp(MAV_CMD.SURVEY_BOX, 50.995, 11.04, 100));
+                var survey = (SurveyMissionItem)MainView.Mission.GetWaypoint(0);
+                var rows = UI_SurveyGrid.GenerateControls(0, survey).OfType<SingleRowTextBox>().ToList();
+                var sidelap = rows.Single(r => r.LabelText == "Sidelap %:");
+                sidelap.Value = 40;
+                typeof(SingleRowTextBox).GetMethod("onValueChanged", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(sidelap, new object[] { EventArgs.Empty });
+
+                Assert.Equal(survey.Spacing * 3.2808399, rows.Single(r => r.LabelText == "Spacing (ft):").Value, 1);
+                Assert.Equal(survey.TrigDist * 3.2808399, rows.Single(r => r.LabelText == "Trigger distance (ft):").Value, 1);
+            }
+            finally
+            {
+                MainView.UnitsConverter.Initialize(units);
+                MainView.Mission.ClearMission();
+            }
+        }
+
+        [Fact]
+        public void ComboRow_TextMatchingNoItem_GivesNoValue()
+        {
+            var row = new SingleRowComboBox("Camera preset", "Not Set", new[] { "first", "second" });
+            var box = row.Controls[0].Controls.OfType<ComboBox>().Single();
+            box.SelectedIndex = 1;
+            Assert.Equal("second", row.SelectedValue);
+            box.SelectedIndex = -1;
+            Assert.Null(row.SelectedValue);
         }
 
         [Fact]

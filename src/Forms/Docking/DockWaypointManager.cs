@@ -163,15 +163,17 @@ namespace torsaFen.Forms.Docking
             if (e.KeyChar == '-' && (sender as TextBox).SelectionStart != 0)
                 e.Handled = true;
 
-            // Enter applies both fields at once. An empty field counts as 0.
+            // Enter applies both fields at once. An empty field counts as 0; text that is not a
+            // number, such as a lone "-" or ".", applies nothing.
             if (e.KeyChar == '\r')
             {
                 // Invariant culture makes '.' the decimal separator, which matches the key filter
                 // above.
-                double lat = LatInput.Text.Length > 0
-                    ? double.Parse(LatInput.Text, System.Globalization.CultureInfo.InvariantCulture) : 0;
-                double lon = LonInput.Text.Length > 0
-                    ? double.Parse(LonInput.Text, System.Globalization.CultureInfo.InvariantCulture) : 0;
+                double lat = 0, lon = 0;
+                if (LatInput.Text.Length > 0 && !double.TryParse(LatInput.Text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out lat))
+                    return;
+                if (LonInput.Text.Length > 0 && !double.TryParse(LonInput.Text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out lon))
+                    return;
 
                 ApplyLatLonChanges(lat, lon, USEUTM);
             }
@@ -369,7 +371,7 @@ namespace torsaFen.Forms.Docking
 
         private void ChangeCommandMenu_ItemClicked(object sender, ToolStripItemClickedEventArgs e)
         {
-            if (SELECTED_INDEX < 0 || SELECTED_INDEX > WaypointList.Items.Count) return;
+            if (SELECTED_INDEX < 0 || SELECTED_INDEX >= WaypointList.Items.Count) return;
             ToolStripItem item = e.ClickedItem;
             string name = CmdParamName.GetValue().FirstOrDefault(x => x.Value == item.Text).Key;
             // The menu text is mapped back to its key in CmdParamName, and the key is parsed as a
@@ -533,6 +535,8 @@ namespace torsaFen.Forms.Docking
                 LBL_Command.Text = "Group";
                 // Could not panels when its multiple selection!
                 ContentPanel.Visible = false;
+                // No single item is selected now, so choosing one again rebuilds its editor.
+                SELECTED_INDEX = -1;
                 selectGroup(WaypointList.SelectedIndices);
             }
             else
@@ -978,9 +982,9 @@ namespace torsaFen.Forms.Docking
                 case ToolsMode.MISSION:
                     for (int i = startItem; i < WaypointList.Items.Count; i++)
                     {
-                        // Stops once the row index goes past the storage count, so rows left over
+                        // Stops once the row index reaches the storage count, so rows left over
                         // from a pending update are not read.
-                        if (i > MainView.Mission.WaypointCount)
+                        if (i >= MainView.Mission.WaypointCount)
                             return;
 
                         var item = MainView.Mission.GetWaypoint(i);

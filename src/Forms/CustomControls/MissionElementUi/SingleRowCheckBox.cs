@@ -55,9 +55,9 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
             }
         }
         /// <summary>
-        /// gets whether the checkbox is checked or not
+        /// gets or sets whether the checkbox is checked; setting it rebuilds the row without notifying
         /// </summary>
-        public bool IsChecked { get { return _isChecked; } }
+        public bool IsChecked { get { return _isChecked; } set { _isChecked = value; BuildInterface(); } }
 
         /// <summary>
         /// Fields are stored before BuildInterface because the built CheckBox reads its text and

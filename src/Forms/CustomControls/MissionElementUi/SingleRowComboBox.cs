@@ -127,8 +127,8 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
             {
                 _selectedIndex = userInputComboBox.SelectedIndex;
                 // Takes the text from Items by index rather than from the box text, so typed text
-                // is not reported.
-                _selectedValue = userInputComboBox.Items[_selectedIndex].ToString();
+                // is not reported; text that matches no item gives null.
+                _selectedValue = _selectedIndex >= 0 ? userInputComboBox.Items[_selectedIndex].ToString() : null;
 
                 onValueChanged(EventArgs.Empty);
             };

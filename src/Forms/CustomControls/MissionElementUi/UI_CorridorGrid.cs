@@ -165,10 +165,10 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
                 // (Tentatively) update camera settings
                 cGrid.UpdateCameraSettings();
                 // Reflect change on UI
-                corridorSpacingRow.Value = (float)cGrid.Spacing;
-                // Writes the recomputed spacing and trigger distance back to the rows. These
-                // values are not converted to display units, unlike in the constructors.
-                corridorTriggerDistanceRow.Value = (float)cGrid.TrigDist;
+                corridorSpacingRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(cGrid.Spacing);
+                // Writes the recomputed spacing and trigger distance back to the rows, in display
+                // units as in the constructors.
+                corridorTriggerDistanceRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(cGrid.TrigDist);
                 // Apply camera settings to corridor
                 cGrid.Update();
 
@@ -185,8 +185,8 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
                 // (Tentatively) update camera settings
                 cGrid.UpdateCameraSettings();
                 // Reflect change on UI
-                corridorSpacingRow.Value = (float)cGrid.Spacing;
-                corridorTriggerDistanceRow.Value = (float)cGrid.TrigDist;
+                corridorSpacingRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(cGrid.Spacing);
+                corridorTriggerDistanceRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(cGrid.TrigDist);
                 // Update settings
                 cGrid.Update();
 
@@ -202,8 +202,8 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
                 // (Tentatively) update camera settings
                 cGrid.UpdateCameraSettings();
                 // Reflect change on UI
-                corridorSpacingRow.Value = (float)cGrid.Spacing;
-                corridorTriggerDistanceRow.Value = (float)cGrid.TrigDist;
+                corridorSpacingRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(cGrid.Spacing);
+                corridorTriggerDistanceRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(cGrid.TrigDist);
                 // Update settings
                 cGrid.Update();
                 MainView.Mission.ForceMissionUpdate(WaypointID, Mission.Action.Modify);

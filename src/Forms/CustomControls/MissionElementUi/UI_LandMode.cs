@@ -63,8 +63,10 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
 
             applyActionButton.OnCancelPressed += (sender, e) =>
             {
-                // Cancel restores only altitude; the two check boxes keep their edited state.
+                // Cancel restores the altitude and the two check boxes to the stored values.
                 altitudeRow.Value = wp.alt;
+                landModeRow.IsChecked = wp.p1 == 1;
+                landAtTakeoff.IsChecked = wp.p2 == 1;
                 applyActionButton.Visible = false;
             };
 

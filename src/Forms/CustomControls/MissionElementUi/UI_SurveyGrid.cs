@@ -149,10 +149,9 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
                 GroundSampling.Value = sGrid.GroundRes.GSD_CM.ToString("0.00");
                 GroundResHeight.Value = sGrid.GroundRes.GroundResHeight.ToString("0.0");
                 GroundResWidth.Value = sGrid.GroundRes.GroundResWidth.ToString("0.0");
-                // These rows are fed sGrid values directly, not through DistanceToDisplayUnits as
-                // in their constructors.
-                surveySpacingRow.Value = (float)sGrid.Spacing;
-                surveyTriggerDistanceRow.Value = (float)sGrid.TrigDist;
+                // These rows show sGrid values in display units, as in their constructors.
+                surveySpacingRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(sGrid.Spacing);
+                surveyTriggerDistanceRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(sGrid.TrigDist);
                 //Update Mission
                 sGrid.Update();
                 MainView.Mission.ForceMissionUpdate(WaypointID, Mission.Action.Modify);
@@ -168,8 +167,8 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
                 GroundSampling.Value = sGrid.GroundRes.GSD_CM.ToString("0.00");
                 GroundResHeight.Value = sGrid.GroundRes.GroundResHeight.ToString("0.0");
                 GroundResWidth.Value = sGrid.GroundRes.GroundResWidth.ToString("0.0");
-                surveyTriggerDistanceRow.Value = (float)sGrid.TrigDist;
-                surveySpacingRow.Value = (float)sGrid.Spacing;
+                surveyTriggerDistanceRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(sGrid.TrigDist);
+                surveySpacingRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(sGrid.Spacing);
                 //Update Mission
                 sGrid.Update();
                 MainView.Mission.ForceMissionUpdate(WaypointID, Mission.Action.Modify);
@@ -183,8 +182,8 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
                 GroundSampling.Value = sGrid.GroundRes.GSD_CM.ToString("0.00");
                 GroundResHeight.Value = sGrid.GroundRes.GroundResHeight.ToString("0.0");
                 GroundResWidth.Value = sGrid.GroundRes.GroundResWidth.ToString("0.0");
-                surveyTriggerDistanceRow.Value = (float)sGrid.TrigDist;
-                surveySpacingRow.Value = (float)sGrid.Spacing;
+                surveyTriggerDistanceRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(sGrid.TrigDist);
+                surveySpacingRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(sGrid.Spacing);
                 //Update Mission
                 sGrid.Update();
                 MainView.Mission.ForceMissionUpdate(WaypointID, Mission.Action.Modify);
@@ -199,8 +198,8 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
                 GroundSampling.Value = sGrid.GroundRes.GSD_CM.ToString("0.00");
                 GroundResHeight.Value = sGrid.GroundRes.GroundResHeight.ToString("0.0");
                 GroundResWidth.Value = sGrid.GroundRes.GroundResWidth.ToString("0.0");
-                surveyTriggerDistanceRow.Value = (float)sGrid.TrigDist;
-                surveySpacingRow.Value = (float)sGrid.Spacing;
+                surveyTriggerDistanceRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(sGrid.TrigDist);
+                surveySpacingRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(sGrid.Spacing);
                 //Update Mission
                 sGrid.Update();
                 MainView.Mission.ForceMissionUpdate(WaypointID, Mission.Action.Modify);
@@ -213,8 +212,8 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
                 GroundSampling.Value = sGrid.GroundRes.GSD_CM.ToString("0.00");
                 GroundResHeight.Value = sGrid.GroundRes.GroundResHeight.ToString("0.0");
                 GroundResWidth.Value = sGrid.GroundRes.GroundResWidth.ToString("0.0");
-                surveyTriggerDistanceRow.Value = (float)sGrid.TrigDist;
-                surveySpacingRow.Value = (float)sGrid.Spacing;
+                surveyTriggerDistanceRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(sGrid.TrigDist);
+                surveySpacingRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(sGrid.Spacing);
                 //Update Mission
                 sGrid.Update();
                 MainView.Mission.ForceMissionUpdate(WaypointID, Mission.Action.Modify);
