@@ -60,6 +60,11 @@ namespace torsaFen.Tests
                 var safety = app.Document("SafetyConfigUI");
                 Assert.NotNull(safety);
                 Assert.Equal("15", safety.Controls.Find("TB_BatteryWarn", true).Single().Text);
+                // Each return type's help icon explains its own type.
+                var tips = (ToolTip)typeof(Forms.SafetyConfig).GetField("uiToolTip", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(safety);
+                Assert.StartsWith("This return type uses the mission", tips.GetToolTip(safety.Controls.Find("ToolTipIcon_22", true).Single()));
+                Assert.StartsWith("Return via direct path to closest", tips.GetToolTip(safety.Controls.Find("ToolTipIcon_23", true).Single()));
+                Assert.Equal("Default fixed wing cruise airspeed.", tips.GetToolTip(safety.Controls.Find("ToolTipIcon_21", true).Single()));
                 safety.Controls.Find("TB_BatteryWarn", true).Single().Text = "25";
                 safety.Controls.Find("TB_CruiseAirspeed", true).Single().Text = "21.5";
                 ((Button)safety.Controls.Find("darkButton1", true).Single()).PerformClick();
@@ -67,6 +72,44 @@ namespace torsaFen.Tests
                 Assert.Equal(0.25, app.Vehicle.GetParam("BAT_LOW_THR"), 5);
                 Assert.Equal(21.5, app.Vehicle.GetParam("FW_AIRSPD_TRIM"), 5);
                 Assert.Contains(app.Dialogs.Seen, m => m.Contains("Safety parameters are changed"));
+            }
+        }
+
+        [Fact]
+        public void EmergencyActions_WithAParameterThatNeverArrives_StopWaiting()
+        {
+            using (var app = new ConnectedProgram())
+            {
+                var parameters = (System.Collections.IDictionary)typeof(Vehicle.Autopilot).GetField("_params", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(app.Vehicle);
+                lock (typeof(Vehicle.Autopilot).GetField("_state", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(app.Vehicle))
+                    parameters.Remove("COM_DL_LOSS_T");
+                var started = DateTime.Now;
+                app.MenuItem("Settings", "Emergency actions").PerformClick();
+
+                Assert.True(DateTime.Now - started < TimeSpan.FromSeconds(60));
+                lock (app.Dialogs.Seen) Assert.Contains(app.Dialogs.Seen, m => m.Contains("Not all safety parameters"));
+            }
+        }
+
+        [Fact]
+        public void MapControls_FollowTheArmingState()
+        {
+            using (var app = new ConnectedProgram())
+            {
+                var map = MainView._dockMap;
+                // Disarmed, the map keeps the menu that a right click chose, here none.
+                map.MainMap.ContextMenuStrip = null;
+                DialogCloser.Pump(() => false, 1);
+                Assert.Null(map.MainMap.ContextMenuStrip);
+
+                for (int arming = 0; arming < 2; arming++)
+                {
+                    Assert.True(MainView.MavInterface.doARM(true, false));
+                    Assert.True(DialogCloser.Pump(() => map.ITB_ChangeAirspeed.Visible, 10));
+                    Assert.Same(map.MapActionsMenu, map.MainMap.ContextMenuStrip);
+                    Assert.True(MainView.MavInterface.doARM(false, true));
+                    Assert.True(DialogCloser.Pump(() => !map.ITB_ChangeAirspeed.Visible, 10));
+                }
             }
         }
 

@@ -1544,8 +1544,10 @@ namespace torsaFen.Forms.Docking
                     break;
                 case gdPlannerTools.RALLY:
                     {
-                        // Set again for the same reason as the fence id above.
+                        // The id and the terrain altitude are set again for the same reason as the
+                        // fence id above.
                         location.id = (ushort)MAVLink.MAV_CMD.RALLY_POINT;
+                        location.alt = (float)srtm.getAltitude(location.lat, location.lng, 16).alt;
                         MainView.Mission.AddRally(location);
                     }
                     break;
@@ -2044,14 +2046,18 @@ namespace torsaFen.Forms.Docking
                 }
                 try
                 {
-                    if (MainView.MavInterface.MAV.cs.IsVehicleArmed)
-                    {
-                        if (MainMap.ContextMenuStrip != MapActionsMenu) MainMap.ContextMenuStrip = MapActionsMenu;
-                    }
-                    else
-                    {
-                        if (MainMap.ContextMenuStrip != MapPlanningToolsMenu) MainMap.ContextMenuStrip = MapPlanningToolsMenu;
-                    }
+                    // On the UI thread. Disarmed, the actions menu is replaced by what
+                    // toggleContextMenu picks, and that choice is otherwise left alone.
+                    Invoke((MethodInvoker)(() => {
+                        if (MainView.MavInterface.MAV.cs.IsVehicleArmed)
+                        {
+                            if (MainMap.ContextMenuStrip != MapActionsMenu) MainMap.ContextMenuStrip = MapActionsMenu;
+                        }
+                        else
+                        {
+                            if (MainMap.ContextMenuStrip == MapActionsMenu) toggleContextMenu();
+                        }
+                    }));
                 }
                 catch (Exception ex) {
                     MainView.log.Error("Map context menu switch error: " + ex.Message);
@@ -2219,9 +2225,9 @@ namespace torsaFen.Forms.Docking
                 {
                     if (rad.Value.Contains(",")) rad.Value = rad.Value.Replace(",", ".");
                     newRadius = (float)float.Parse(rad.Value, System.Globalization.CultureInfo.InvariantCulture);
-                    // Only the magnitude is checked, so negative radii of 80 or more in size pass.
-                    // Anything inside ±80 is refused with a message, and nothing is sent.
-                    if (Math.Abs(newRadius) < 80)
+                    // Only the magnitude is checked, so negative radii of 80 m or more in size pass.
+                    // Anything inside ±80 m is refused with a message, and nothing is sent.
+                    if (Math.Abs(MainView.UnitsConverter.DistanceToApUnits(newRadius)) < 80)
                     {
                         MainView.MavInterface.MAV.cs.messages.Add(DateTime.Now.ToLongTimeString() + "\t[GCS]:\tLoiter radius is invalid.");
                         return;
@@ -2230,10 +2236,10 @@ namespace torsaFen.Forms.Docking
                 else return;
             }
             else
-                newRadius = (float)MainView.MavInterface.MAV.cs.GuidedPositionRadius;
+                newRadius = (float)MainView.UnitsConverter.DistanceToDisplayUnits(MainView.MavInterface.MAV.cs.GuidedPositionRadius);
 
-            // The radius is converted to autopilot units only after the dialog check, which works
-            // in display units.
+            // Both branches leave the radius in display units, and it is converted to autopilot
+            // units here.
             newRadius = (float)MainView.UnitsConverter.DistanceToApUnits(newRadius);
 
 
@@ -2459,7 +2465,7 @@ namespace torsaFen.Forms.Docking
                     // NaN latitude and longitude leave the horizontal target where it is. Only the
                     // altitude changes, and the radius is kept at 80 or more in size.
                     MainView.MavInterface.doCommand(MAVLink.MAV_CMD.DO_REPOSITION, -1, 1, Math.Abs(MainView.MavInterface.MAV.cs.GuidedPositionRadius) < 80 ? 80f : (float)MainView.MavInterface.MAV.cs.GuidedPositionRadius, (float)MainView.MavInterface.MAV.cs.GuidedPositionYaw, float.NaN, float.NaN, newAlt, true);
-                    MainView.MavInterface.MAV.cs.SetTargetGlobalInt(MainView.MavInterface.MAV.cs.GuidedPositionLat, MainView.MavInterface.MAV.cs.GuidedPositionLon, MainView.MavInterface.MAV.cs.GuidedPositionAlt, Math.Abs(MainView.MavInterface.MAV.cs.GuidedPositionRadius) < 80 ? 80f : (float)MainView.MavInterface.MAV.cs.GuidedPositionRadius, MainView.MavInterface.MAV.cs.GuidedPositionYaw);
+                    MainView.MavInterface.MAV.cs.SetTargetGlobalInt(MainView.MavInterface.MAV.cs.GuidedPositionLat, MainView.MavInterface.MAV.cs.GuidedPositionLon, newAlt, Math.Abs(MainView.MavInterface.MAV.cs.GuidedPositionRadius) < 80 ? 80f : (float)MainView.MavInterface.MAV.cs.GuidedPositionRadius, MainView.MavInterface.MAV.cs.GuidedPositionYaw);
                     MainView.isGuidedModeSet = true;
                     MainView.isGuidedModeSetTime = DateTime.Now;
                 }
@@ -2547,7 +2553,7 @@ namespace torsaFen.Forms.Docking
             else
             {
                 // Add increment to current air speed
-                float newSpd = MainView.MavInterface.MAV.cs.VehicleAirSpeed + ITB_ChangeAirspeed.Increment;
+                float newSpd = (float)MainView.UnitsConverter.SpeedToDisplayUnits(MainView.MavInterface.MAV.cs.VehicleAirSpeed) + ITB_ChangeAirspeed.Increment;
                 if ((sender as InteractiveTextBox).IsInputActive)
                 {
                     float.TryParse((sender as InteractiveTextBox).Value, NumberStyles.Any, CultureInfo.InvariantCulture, out float val);
@@ -2565,7 +2571,7 @@ namespace torsaFen.Forms.Docking
             else
             {
                 // Subtract increment from current air speed
-                float newSpd = MainView.MavInterface.MAV.cs.VehicleAirSpeed - ITB_ChangeAirspeed.Increment;
+                float newSpd = (float)MainView.UnitsConverter.SpeedToDisplayUnits(MainView.MavInterface.MAV.cs.VehicleAirSpeed) - ITB_ChangeAirspeed.Increment;
                 if ((sender as InteractiveTextBox).IsInputActive)
                 {
                     float.TryParse((sender as InteractiveTextBox).Value, NumberStyles.Any, CultureInfo.InvariantCulture, out float val);
@@ -2675,6 +2681,8 @@ namespace torsaFen.Forms.Docking
                     ITB_ChangeAltitude.Visible = false;
                     ITB_ChangeLoiterRadius.Visible = false;
                     ITB_ChangeLoiterYaw.Visible = false;
+                    // Hidden controls are rebuilt for whatever mode comes with the next arming.
+                    _flightModeQuickControls = null;
                 }
             }));
         }
@@ -2786,8 +2794,9 @@ namespace torsaFen.Forms.Docking
                         {
                             MainView.MavInterface.MAV.cs.messages.Add(DateTime.Now.ToLongTimeString() + "\t[GCS]:\tMission command failed");
                         }
+                        // The button comes back once the commands are done.
+                        BeginInvoke((MethodInvoker)(() => ((Button)sender).Enabled = true));
                     }));
-                    ((Button)sender).Enabled = true;
                 }
             }
         }
@@ -2927,7 +2936,7 @@ namespace torsaFen.Forms.Docking
         {
             try
             {
-                Locationwp selectedWaypoint = MainView.Mission.GetWaypoint((ushort)ElbeLor.SelectedPoint).Waypoint;
+                Locationwp selectedWaypoint = MainView.Mission.GetWaypoint((ushort)MainView.Mission.GetWaypointIndexByTag(ElbeLor.SelectedPoint)).Waypoint;
                 // Negative altitudes are left alone, and so are takeoff and land items.
                 if (selectedWaypoint.alt < 0)
                     return;
