@@ -72,8 +72,7 @@ namespace torsaFen.Forms.Docking
                 this.Invoke((MethodInvoker)(() =>
                 {
                     var count = MainView.MavInterface.MAV.cs.messages.Count;
-                    // Rebuilds only when the count changes, so a clear followed by the same number
-                    // of new messages before the next poll is not redrawn.
+                    // Rebuilds only when the count changes; clearing the messages resets the count.
                     if(messagecount != count)
                     try
                     {
@@ -150,6 +149,7 @@ namespace torsaFen.Forms.Docking
                 // next poll.
                 MainView.MavInterface.MAV.cs.messages.Clear();
                 MessagesBox.Clear();
+                messagecount = 0;
             }
             catch (Exception ex)
             {

@@ -281,7 +281,7 @@ namespace torsaFen.Forms.Docking
                             // missionTimeLeft.
                             if (c.Tag.ToString().Contains("missionTimeLeft")) timeRemainIsActive = true;
 
-                            switch (Type.GetTypeCode(property.GetValue(MainView.MavInterface.MAV.cs).GetType()))
+                            switch (Type.GetTypeCode(property.PropertyType))
                             {
                                 case TypeCode.Single:
                                 case TypeCode.Double:
@@ -301,7 +301,7 @@ namespace torsaFen.Forms.Docking
                                     if (c.Number.Contains("NaN")) c.Number = "unknown";
                                     break;
                                 case TypeCode.String:
-                                    c.Number = property.GetValue(MainView.MavInterface.MAV.cs).ToString();
+                                    c.Number = property.GetValue(MainView.MavInterface.MAV.cs)?.ToString();
                                     // A null or empty string is shown as "N/A".
                                     if (string.IsNullOrEmpty(c.Number)) c.Number = "N/A";
                                     break;
@@ -409,8 +409,8 @@ namespace torsaFen.Forms.Docking
             }
             TelemetryGrid.RowCount = rowCount;
             TelemetryGrid.ColumnCount = colCount;
-            // Integer division: 3 columns gives 33, not 33.3. A column count of 0 throws
-            // DivideByZeroException here.
+            // Integer division: 3 columns gives 33, not 33.3. The column dialog accepts only
+            // counts of 1 or more.
             float tempWid = 100 / TelemetryGrid.ColumnCount;
             // This height is replaced at the end of the method by RowCount * 65.
             TelemetryGrid.Height = TelemetryGrid.Width / TelemetryGrid.ColumnCount * TelemetryGrid.RowCount;
@@ -485,7 +485,7 @@ namespace torsaFen.Forms.Docking
             int newRows = TelemetryGrid.RowCount;
             int newCols = TelemetryGrid.ColumnCount;
 
-            using (var form = new Dialogs.ValueInputDialog("Enter columns count:", newCols.ToString(), float.MinValue, float.MaxValue, true, false, "Confirm", "Cancel"))
+            using (var form = new Dialogs.ValueInputDialog("Enter columns count:", newCols.ToString(), 1, float.MaxValue, true, false, "Confirm", "Cancel"))
             {
                 if (form.Result == DialogResult.OK)
                 {
@@ -495,7 +495,7 @@ namespace torsaFen.Forms.Docking
                 else return;
             }
 
-            using (var form = new Dialogs.ValueInputDialog("Enter rows count:", newRows.ToString(), float.MinValue, float.MaxValue, true, false, "Confirm", "Cancel"))
+            using (var form = new Dialogs.ValueInputDialog("Enter rows count:", newRows.ToString(), 1, float.MaxValue, true, false, "Confirm", "Cancel"))
             {
                 if (form.Result == DialogResult.OK)
                 {
