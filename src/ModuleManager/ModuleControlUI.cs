@@ -116,7 +116,7 @@ namespace torsaFen.ModuleManager
 			Task.Run(() =>
 			{
 				if (this.DownloadModuleAndExtract())
-					this.BeginInvoke(new MethodInvoker(() => this.IsInstalled = true));
+					this.BeginInvoke(new MethodInvoker(() => { this.IsInstalled = true; this.BTN_Update.Visible = false; }));
 			});
 			this.BTN_Update.Visible = false;
 		}
