@@ -17,23 +17,28 @@ namespace torsaFen.MissionStorage
         /// <summary>Converts between degrees and metres east/north of an origin.</summary>
         class LocalFrame
         {
-            readonly double _lat0, _lng0, _cos;
+            readonly PointLatLngAlt _origin;
+            readonly double _cos;
 
             public LocalFrame(double lat, double lng)
             {
-                _lat0 = lat;
-                _lng0 = lng;
+                _origin = new PointLatLngAlt(lat, lng);
                 _cos = Math.Cos(lat * Math.PI / 180);
             }
 
             public double[] ToLocal(PointLatLngAlt p) => new[]
             {
-                (p.Lng - _lng0) * Math.PI / 180 * EarthRadius * _cos,
-                (p.Lat - _lat0) * Math.PI / 180 * EarthRadius
+                (p.Lng - _origin.Lng) * Math.PI / 180 * EarthRadius * _cos,
+                (p.Lat - _origin.Lat) * Math.PI / 180 * EarthRadius
             };
 
-            public PointLatLngAlt ToGlobal(double x, double y, double alt, string tag) =>
-                new PointLatLngAlt(_lat0 + y / EarthRadius * 180 / Math.PI, _lng0 + x / (EarthRadius * _cos) * 180 / Math.PI, alt) { Tag = tag };
+            public PointLatLngAlt ToGlobal(double x, double y, double alt, string tag)
+            {
+                var p = _origin.gps_offset(x, y);
+                p.Alt = alt;
+                p.Tag = tag;
+                return p;
+            }
         }
 
         public static List<PointLatLngAlt> CreateGrid(List<PointLatLngAlt> polygon, double altitude, double laneSpacing, double triggerDistance, double angle,
