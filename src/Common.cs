@@ -222,7 +222,7 @@ namespace torsaFen
             if (isUnknownCommand(command)) return false;
 
             // Drawable means known and either below MAV_CMD.LAST, except CONTINUE_AND_CHANGE_ALT
-            // and GUIDED_ENABLE, or one of the listed commands or the raw ids 50000 and 50001.
+            // and GUIDED_ENABLE, or one of the listed commands, the survey grid and corridor items included.
             if ((command < (ushort)MAVLink.MAV_CMD.LAST
                     && command != (ushort)MAVLink.MAV_CMD.CONTINUE_AND_CHANGE_ALT
                     && command != (ushort)MAVLink.MAV_CMD.GUIDED_ENABLE)
@@ -236,8 +236,8 @@ namespace torsaFen
                     || command == (ushort)MAVLink.MAV_CMD.DO_SET_ROI_LOCATION
                     || command == (ushort)MAVLink.MAV_CMD.DO_JUMP
                     || command == (ushort)MAVLink.MAV_CMD.DO_SET_ROI
-                    || command == 50000
-                    || command == 50001)
+                    || command == (ushort)MAVLink.MAV_CMD.SURVEY_BOX
+                    || command == (ushort)MAVLink.MAV_CMD.CORRIDOR_SCAN)
                 return true;
             return false;
         }

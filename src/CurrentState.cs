@@ -749,7 +749,7 @@ namespace torsaFen
         /// <summary>
         ///  throttle 0 - 100
         /// </summary>
-        public int VehicleThrottle { get { int throttle = _vfr_hud.throttle; return throttle; } }
+        public int VehicleThrottle { get { return _vfr_hud.throttle; } }
         public float VehicleAltitudeAMSL { get; set; }
 
         /// <summary>
@@ -1130,9 +1130,9 @@ namespace torsaFen
                 double _trueAirspeedCorrectionAngle = Math.Asin(_WindSpeedRelative / _Airspeed_Apparent) * (180.0 / Math.PI); // get correction angle, may produce NaN
                 // The speed along the course, airspeed less the headwind part. It equals the wind
                 // triangle's sine rule, but stays defined with no crosswind or no wind at all.
-                double _effectiveWindSpeed = _Airspeed_Apparent * Math.Cos(_trueAirspeedCorrectionAngle * (Math.PI / 180)) - _WindSpeed * Math.Cos(_angleFromUAVtoWindReverted * (Math.PI / 180)); // get relative headwind
+                double _groundSpeed = _Airspeed_Apparent * Math.Cos(_trueAirspeedCorrectionAngle * (Math.PI / 180)) - _WindSpeed * Math.Cos(_angleFromUAVtoWindReverted * (Math.PI / 180)); // ground speed along the course
                 
-                double _MyForecast = _DistanceHome / _effectiveWindSpeed;
+                double _MyForecast = _DistanceHome / _groundSpeed;
                 if (Double.IsNaN(_MyForecast))
                     return 0;
                 return _MyForecast < 0 ? 0 : _MyForecast;
@@ -1169,8 +1169,7 @@ namespace torsaFen
                 if (Double.IsNaN(flightTimeHome) || !IsVehicleArmed)
                     return "00:00:00";
                 TimeSpan o = TimeSpan.FromSeconds(flightTimeHome);
-                string str = string.Format("{0:D2}:{1:D2}:{2:D2}", o.Hours, o.Minutes, o.Seconds);
-                return str;
+                return string.Format("{0:D2}:{1:D2}:{2:D2}", o.Hours, o.Minutes, o.Seconds);
             }
         }
 

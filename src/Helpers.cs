@@ -36,7 +36,6 @@ namespace torsaFen
                         {
                             string cmdname = xmlreader2.Name;
                             string cmdstr = "";
-                            int count = 0;
                             using (XmlReader xmlreader3 = xmlreader2.ReadSubtree())
                             {
                                 xmlreader3.Read();
@@ -49,7 +48,6 @@ namespace torsaFen
                                         // Each child overwrites cmdstr, so the last child's text
                                         // wins, and an element with no children maps to "".
                                         cmdstr = xmlreader3.ReadString();
-                                        count++;
                                     }
                                 }
                             }

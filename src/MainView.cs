@@ -133,11 +133,11 @@ namespace torsaFen
 
         // Dock Windows
         public static DockMap _dockMap;
-                            internal static DockTelemetry _dockTelemetry;
-                            internal static DockAHRS _dockAHRS;
-                            internal static DockWaypointManager _dockWpManager;
-                            internal static DockMessages _dockMessages;
-                            internal static DockElevationPlot _dockElevationPlot;
+        internal static DockTelemetry _dockTelemetry;
+        internal static DockAHRS _dockAHRS;
+        internal static DockWaypointManager _dockWpManager;
+        internal static DockMessages _dockMessages;
+        internal static DockElevationPlot _dockElevationPlot;
 
         /// <summary>
         /// A leading space separates the version from the title.
@@ -1927,7 +1927,7 @@ namespace torsaFen
             }
         }
 
-        private void planNewMissionToolStripMenuItem1_Click(object sender, EventArgs e)
+        private void planNewMissionToolStripMenuItem_Click(object sender, EventArgs e)
         {
             createNewMission();
         }
@@ -2033,7 +2033,7 @@ namespace torsaFen
                 );
 
         }
-        private void downloadLogFilesToolStripMenuItem1_Click(object sender, EventArgs e) {
+        private void downloadLogFilesToolStripMenuItem_Click(object sender, EventArgs e) {
             if (MavInterface.MAV.cs.IsVehicleArmed && IsConnected)
             {
                 DarkMessageBox.ShowWarning("UAV is Armed! Log download function is not allowed.", "Warning", DarkDialogButton.Ok);
@@ -2165,13 +2165,13 @@ namespace torsaFen
                 BTN_Fullscreen.Image = Properties.Resources.droneSize;
                 BTN_ShowDistances.Image = Properties.Resources.ruler;
                 BTN_FollowUAV.Image = _dockMap.FollowUAV ? Properties.Resources.folowEnabled : Properties.Resources.folowDisabled;
-                toolStripDropDownButton4.Image = Properties.Resources.sync_b;
+                Menu_Sync.Image = Properties.Resources.sync_b;
             } else
             {
                 BTN_Fullscreen.Image = Properties.Resources.droneSize_b;
                 BTN_ShowDistances.Image = Properties.Resources.ruler_b;
                 BTN_FollowUAV.Image = _dockMap.FollowUAV ? Properties.Resources.folowEnabled_b : Properties.Resources.folowDisabled_b;
-                toolStripDropDownButton4.Image = Properties.Resources.sync;
+                Menu_Sync.Image = Properties.Resources.sync;
             }
             // Raises ColorModeSwitched for listeners, then recolors the connection menu items.
             OnColorModeSwitched(EventArgs.Empty);
@@ -2378,7 +2378,7 @@ namespace torsaFen
         private ToolStripButton BTN_DayNight;
         private ToolStripButton BTN_Connect;
         private ToolStripDropDownButton CMB_ConnectionDropDown;
-        private ToolStripDropDownButton toolStripDropDownButton4;
+        private ToolStripDropDownButton Menu_Sync;
         public ToolStripMenuItem BTN_Upload;
         private ToolStripMenuItem BTN_Download;
         public DarkToolStrip TopMenuToolStrip;
@@ -2392,7 +2392,7 @@ namespace torsaFen
         private ToolStripButton BTN_NetworkStatus;
         private SignalQuality sQualityIndicator;
         private ToolStripDropDownButton Menu_Tools;
-        private ToolStripMenuItem downloadLogFilesToolStripMenuItem1;
+        private ToolStripMenuItem downloadLogFilesToolStripMenuItem;
         private ToolStripMenuItem checkForUpdatesToolStripMenuItem;
         private ToolStripMenuItem googleSateliteToolStripMenuItem;
         private ToolStripMenuItem hybridTerrainToolStripMenuItem;
@@ -2434,13 +2434,13 @@ namespace torsaFen
             this.safetySettingsToolStripMenuItem = new ToolStripMenuItem();
             this.testCameraTriggerToolStripMenuItem = new ToolStripMenuItem();
             this.Menu_Tools = new ToolStripDropDownButton();
-            this.downloadLogFilesToolStripMenuItem1 = new ToolStripMenuItem();
+            this.downloadLogFilesToolStripMenuItem = new ToolStripMenuItem();
             this.checkForUpdatesToolStripMenuItem = new ToolStripMenuItem();
             this.manageModulesToolStripMenuItem = new ToolStripMenuItem();
             this.BTN_DayNight = new ToolStripButton();
             this.BTN_Connect = new ToolStripButton();
             this.CMB_ConnectionDropDown = new ToolStripDropDownButton();
-            this.toolStripDropDownButton4 = new ToolStripDropDownButton();
+            this.Menu_Sync = new ToolStripDropDownButton();
             this.BTN_Upload = new ToolStripMenuItem();
             this.BTN_Download = new ToolStripMenuItem();
             this.BTN_FollowUAV = new ToolStripButton();
@@ -2471,7 +2471,7 @@ namespace torsaFen
                 this.BTN_DayNight,
                 this.BTN_Connect,
                 this.CMB_ConnectionDropDown,
-                this.toolStripDropDownButton4,
+                this.Menu_Sync,
                 this.BTN_FollowUAV,
                 this.BTN_ShowDistances,
                 this.BTN_Fullscreen,
@@ -2511,7 +2511,7 @@ namespace torsaFen
             this.planNewMissionToolStripMenuItem.ShortcutKeys = Keys.Control | Keys.N;
             this.planNewMissionToolStripMenuItem.Size = new Size(212, 22);
             this.planNewMissionToolStripMenuItem.Text = "Plan new mission";
-            this.planNewMissionToolStripMenuItem.Click += new EventHandler(this.planNewMissionToolStripMenuItem1_Click);
+            this.planNewMissionToolStripMenuItem.Click += new EventHandler(this.planNewMissionToolStripMenuItem_Click);
             // 
             // saveMissionToFileToolStripMenuItem
             // 
@@ -2653,7 +2653,7 @@ namespace torsaFen
             // 
             this.Menu_Tools.DisplayStyle = ToolStripItemDisplayStyle.Text;
             this.Menu_Tools.DropDownItems.AddRange(new ToolStripItem[] {
-                this.downloadLogFilesToolStripMenuItem1,
+                this.downloadLogFilesToolStripMenuItem,
                 this.checkForUpdatesToolStripMenuItem,
                 this.manageModulesToolStripMenuItem});
             this.Menu_Tools.ForeColor = Color.FromArgb(220, 220, 220);
@@ -2663,13 +2663,13 @@ namespace torsaFen
             this.Menu_Tools.Size = new Size(46, 29);
             this.Menu_Tools.Text = "Tools";
             // 
-            // downloadLogFilesToolStripMenuItem1
+            // downloadLogFilesToolStripMenuItem
             // 
-            this.downloadLogFilesToolStripMenuItem1.ForeColor = Color.FromArgb(220, 220, 220);
-            this.downloadLogFilesToolStripMenuItem1.Name = "downloadLogFilesToolStripMenuItem1";
-            this.downloadLogFilesToolStripMenuItem1.Size = new Size(180, 22);
-            this.downloadLogFilesToolStripMenuItem1.Text = "Download log files";
-            this.downloadLogFilesToolStripMenuItem1.Click += new EventHandler(this.downloadLogFilesToolStripMenuItem1_Click);
+            this.downloadLogFilesToolStripMenuItem.ForeColor = Color.FromArgb(220, 220, 220);
+            this.downloadLogFilesToolStripMenuItem.Name = "downloadLogFilesToolStripMenuItem";
+            this.downloadLogFilesToolStripMenuItem.Size = new Size(180, 22);
+            this.downloadLogFilesToolStripMenuItem.Text = "Download log files";
+            this.downloadLogFilesToolStripMenuItem.Click += new EventHandler(this.downloadLogFilesToolStripMenuItem_Click);
             // 
             // checkForUpdatesToolStripMenuItem
             // 
@@ -2727,22 +2727,22 @@ namespace torsaFen
             this.CMB_ConnectionDropDown.Size = new Size(56, 29);
             this.CMB_ConnectionDropDown.Text = "AUTO";
             // 
-            // toolStripDropDownButton4
+            // Menu_Sync
             // 
-            this.toolStripDropDownButton4.Alignment = ToolStripItemAlignment.Right;
-            this.toolStripDropDownButton4.DisplayStyle = ToolStripItemDisplayStyle.Image;
-            this.toolStripDropDownButton4.DropDownItems.AddRange(new ToolStripItem[] {
+            this.Menu_Sync.Alignment = ToolStripItemAlignment.Right;
+            this.Menu_Sync.DisplayStyle = ToolStripItemDisplayStyle.Image;
+            this.Menu_Sync.DropDownItems.AddRange(new ToolStripItem[] {
                 this.BTN_Upload,
                 this.BTN_Download});
-            this.toolStripDropDownButton4.Font = new Font("Microsoft Sans Serif", 9f);
-            this.toolStripDropDownButton4.ForeColor = Color.FromArgb(220, 220, 220);
-            this.toolStripDropDownButton4.Image = Properties.Resources.sync_b;
-            this.toolStripDropDownButton4.ImageScaling = ToolStripItemImageScaling.None;
-            this.toolStripDropDownButton4.ImageTransparentColor = Color.Magenta;
-            this.toolStripDropDownButton4.Margin = new Padding(7, 1, 0, 2);
-            this.toolStripDropDownButton4.Name = "toolStripDropDownButton4";
-            this.toolStripDropDownButton4.Size = new Size(35, 29);
-            this.toolStripDropDownButton4.Text = "Sync";
+            this.Menu_Sync.Font = new Font("Microsoft Sans Serif", 9f);
+            this.Menu_Sync.ForeColor = Color.FromArgb(220, 220, 220);
+            this.Menu_Sync.Image = Properties.Resources.sync_b;
+            this.Menu_Sync.ImageScaling = ToolStripItemImageScaling.None;
+            this.Menu_Sync.ImageTransparentColor = Color.Magenta;
+            this.Menu_Sync.Margin = new Padding(7, 1, 0, 2);
+            this.Menu_Sync.Name = "Menu_Sync";
+            this.Menu_Sync.Size = new Size(35, 29);
+            this.Menu_Sync.Text = "Sync";
             // 
             // BTN_Upload
             // 

@@ -14,8 +14,7 @@ namespace torsaFen
         const string API_KEY = "YOUR_OPENWEATHERMAP_API_KEY";
         String _cloudsType;
         /// <summary>
-        /// The location text goes into the query unescaped, so characters like '&amp;' or '#'
-        /// change the request.
+        /// GetForecast escapes the location text before it goes into the query.
         /// </summary>
         const string CurrentUrl = "weather?q=@LOC@&mode=xml&units=metric&APPID=" + API_KEY;
         const string CurrentUrlLatLng = "weather?lat=@LAT@&lon=@LNG@&mode=xml&units=metric&APPID=" + API_KEY;

@@ -27,9 +27,8 @@ namespace torsaFen
             {
                 return await infunc.ConfigureAwait(true);
             });
-            var result = task.GetAwaiter()
+            return task.GetAwaiter()
                         .GetResult();
-            return result;
         }
 
         /// <summary>
@@ -305,7 +304,7 @@ namespace torsaFen
             }
             // Runs for mismatched chunks too, asking again for the expected offset. The return
             // above skips it once the log has finished.
-            RequestLogData(logID, (uint)offset, 90);
+            RequestLogData(logID, offset, 90);
         }
     }
 
