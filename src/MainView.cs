@@ -476,8 +476,8 @@ namespace torsaFen
         {
             // Pending plugin removals run before extractions, and both run before loading, so a
             // plugin that is being replaced is never loaded in its old form.
-            PluginLoader.DeletePengingPlugins(AdminPrivilegesGranted);
-            PluginLoader.ExtractPengingPlugins(AdminPrivilegesGranted);
+            PluginLoader.DeletePendingPlugins(AdminPrivilegesGranted);
+            PluginLoader.ExtractPendingPlugins(AdminPrivilegesGranted);
             ICollection<IPlugin> plugins = PluginLoader.LoadPlugins("Plugins");
             if (plugins == null) return;
 

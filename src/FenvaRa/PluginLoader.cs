@@ -1,5 +1,4 @@
 using DarkUI.Forms;
-using FenvaRa;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -37,7 +36,7 @@ namespace FenvaRa
 
                 return new Tuple<int, int, int>(major, minor, build);
             }
-            catch (Exception ex) { }
+            catch { }
             return null;
         }
 
@@ -65,7 +64,7 @@ namespace FenvaRa
         /// Without admin rights this only asks MainView to restart elevated and returns false,
         /// leaving the list file for the elevated run.
         /// </summary>
-        public static bool DeletePengingPlugins(bool isAdmin)
+        public static bool DeletePendingPlugins(bool isAdmin)
         {
             string pendingDelPluginsFile = @"to_be_deleted.txt";
             if (File.Exists(pendingDelPluginsFile))
@@ -104,9 +103,9 @@ namespace FenvaRa
 
         /// <summary>
         /// Each line is a path to a zip archive that is unpacked over the current directory and
-        /// then deleted. Without admin rights this behaves as DeletePengingPlugins does.
+        /// then deleted. Without admin rights this behaves as DeletePendingPlugins does.
         /// </summary>
-        public static bool ExtractPengingPlugins(bool isAdmin)
+        public static bool ExtractPendingPlugins(bool isAdmin)
         {
             string pendingUpdPluginsFile = @"to_be_updated.txt";
             if (File.Exists(pendingUpdPluginsFile))
@@ -139,7 +138,7 @@ namespace FenvaRa
                                         }
                                     }
                                 }
-                                catch (Exception ex) {  }
+                                catch { }
                                 // Runs whether or not extraction succeeded.
                                 File.Delete(line);
                             }

@@ -39,8 +39,8 @@ namespace torsaFen.Forms
         private DarkUI.Controls.DarkLabel darkLabel13;
         private DarkUI.Controls.DarkTextBox TB_RTL_Altitude;
         private DarkUI.Controls.DarkLabel darkLabel10;
-        private DarkUI.Controls.DarkButton darkButton1;
-        private DarkUI.Controls.DarkButton darkButton2;
+        private DarkUI.Controls.DarkButton BTN_ApplySettings;
+        private DarkUI.Controls.DarkButton BTN_Close;
         private DarkRadioButton RTL_Type0;
         private DarkRadioButton RTL_Type1;
         private DarkRadioButton LowBatteryOption_2;
@@ -153,10 +153,7 @@ namespace torsaFen.Forms
                     else MainView.MavInterface.RequestParam(keys[i]);
                 }
 
-                if (requests.ContainsValue(false))
-                {
-                }
-                else break;
+                if (!requests.ContainsValue(false)) break;
             }
 
             return !requests.ContainsValue(false);
@@ -395,7 +392,7 @@ namespace torsaFen.Forms
 
             return true;
         }
-        private void darkButton2_Click(object sender, EventArgs e)
+        private void BTN_Close_Click(object sender, EventArgs e)
         {
             this.Close();
         }
@@ -494,7 +491,7 @@ namespace torsaFen.Forms
         /// This handler writes every selection and each valid field to the aircraft, then closes
         /// the panel only if all of them succeeded.
         /// </summary>
-        private void darkButton1_Click(object sender, EventArgs e)
+        private void BTN_ApplySettings_Click(object sender, EventArgs e)
         {
             // Nothing is validated or written while the link is down; the user only gets an error.
             if (MainView.GetInstance().IsConnected)
@@ -716,8 +713,8 @@ namespace torsaFen.Forms
             this.darkLabel10 = new DarkUI.Controls.DarkLabel();
             this.ToolTipIcon_1 = new System.Windows.Forms.PictureBox();
             this.ToolTipIcon_2 = new System.Windows.Forms.PictureBox();
-            this.darkButton1 = new DarkUI.Controls.DarkButton();
-            this.darkButton2 = new DarkUI.Controls.DarkButton();
+            this.BTN_ApplySettings = new DarkUI.Controls.DarkButton();
+            this.BTN_Close = new DarkUI.Controls.DarkButton();
             this.uiToolTip = new System.Windows.Forms.ToolTip(this.components);
             this.panel1 = new System.Windows.Forms.Panel();
             this.groupBox6 = new System.Windows.Forms.GroupBox();
@@ -1472,25 +1469,25 @@ namespace torsaFen.Forms
             this.ToolTipIcon_2.TabIndex = 9;
             this.ToolTipIcon_2.TabStop = false;
             // 
-            // darkButton1
+            // BTN_ApplySettings
             // 
-            this.darkButton1.Location = new System.Drawing.Point(3, 3);
-            this.darkButton1.Name = "darkButton1";
-            this.darkButton1.Padding = new System.Windows.Forms.Padding(5);
-            this.darkButton1.Size = new System.Drawing.Size(102, 27);
-            this.darkButton1.TabIndex = 5;
-            this.darkButton1.Text = "Apply Settings";
-            this.darkButton1.Click += new System.EventHandler(this.darkButton1_Click);
+            this.BTN_ApplySettings.Location = new System.Drawing.Point(3, 3);
+            this.BTN_ApplySettings.Name = "BTN_ApplySettings";
+            this.BTN_ApplySettings.Padding = new System.Windows.Forms.Padding(5);
+            this.BTN_ApplySettings.Size = new System.Drawing.Size(102, 27);
+            this.BTN_ApplySettings.TabIndex = 5;
+            this.BTN_ApplySettings.Text = "Apply Settings";
+            this.BTN_ApplySettings.Click += new System.EventHandler(this.BTN_ApplySettings_Click);
             // 
-            // darkButton2
+            // BTN_Close
             // 
-            this.darkButton2.Location = new System.Drawing.Point(111, 3);
-            this.darkButton2.Name = "darkButton2";
-            this.darkButton2.Padding = new System.Windows.Forms.Padding(5);
-            this.darkButton2.Size = new System.Drawing.Size(102, 27);
-            this.darkButton2.TabIndex = 6;
-            this.darkButton2.Text = "Close";
-            this.darkButton2.Click += new System.EventHandler(this.darkButton2_Click);
+            this.BTN_Close.Location = new System.Drawing.Point(111, 3);
+            this.BTN_Close.Name = "BTN_Close";
+            this.BTN_Close.Padding = new System.Windows.Forms.Padding(5);
+            this.BTN_Close.Size = new System.Drawing.Size(102, 27);
+            this.BTN_Close.TabIndex = 6;
+            this.BTN_Close.Text = "Close";
+            this.BTN_Close.Click += new System.EventHandler(this.BTN_Close_Click);
             // 
             // uiToolTip
             // 
@@ -1562,8 +1559,8 @@ namespace torsaFen.Forms
             // 
             // panel2
             // 
-            this.panel2.Controls.Add(this.darkButton2);
-            this.panel2.Controls.Add(this.darkButton1);
+            this.panel2.Controls.Add(this.BTN_Close);
+            this.panel2.Controls.Add(this.BTN_ApplySettings);
             this.panel2.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.panel2.Location = new System.Drawing.Point(10, 595);
             this.panel2.Name = "panel2";

@@ -5,7 +5,6 @@ using System.IO.Compression;
 using System.Net;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using Newtonsoft;
 
 using static FenvaRa.PluginLoader;
 

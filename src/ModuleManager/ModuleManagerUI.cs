@@ -40,11 +40,11 @@ namespace torsaFen.ModuleManager
 		{
 			this.PanelMain.Height = this.MainContainer.Height - this.PanelBottom.Height - this.MainContainer.Padding.Top - this.MainContainer.Padding.Bottom - 10;
 
-			foreach (var cty in this.PanelMain.Controls)
+			foreach (var control in this.PanelMain.Controls)
 			{
-				if (cty is ModuleControlUI)
+				if (control is ModuleControlUI)
 				{
-					var item = cty as ModuleControlUI;
+					var item = control as ModuleControlUI;
 					item.Width = this.PanelMain.Width - 35;
 				}
 			}
@@ -96,7 +96,7 @@ namespace torsaFen.ModuleManager
 
 
 				// build entry
-				ModuleControlUI MCUI = new ModuleControlUI
+				ModuleControlUI moduleControl = new ModuleControlUI
 				{
 					Dock = DockStyle.Top,
 					Width = this.PanelMain.Width - 35,
@@ -112,11 +112,11 @@ namespace torsaFen.ModuleManager
 					InstalledVersion = installedVersion
 				};
 
-				MCUI.BTN_Install.Click += (object bs, EventArgs be) => this.ToggleReloadRequired();
-				MCUI.BTN_Update.Click += (object bs, EventArgs be) => this.ToggleReloadRequired();
-				MCUI.BTN_Uninstall.Click += (object bs, EventArgs be) => this.ToggleReloadRequired();
+				moduleControl.BTN_Install.Click += (object bs, EventArgs be) => this.ToggleReloadRequired();
+				moduleControl.BTN_Update.Click += (object bs, EventArgs be) => this.ToggleReloadRequired();
+				moduleControl.BTN_Uninstall.Click += (object bs, EventArgs be) => this.ToggleReloadRequired();
 
-				this.PanelMain.Controls.Add(MCUI);
+				this.PanelMain.Controls.Add(moduleControl);
 			}
 
 		}

@@ -96,8 +96,8 @@ namespace torsaFen.Tests
             File.WriteAllText("to_be_updated.txt", zipFile + "\n");
             try
             {
-                Assert.True(PluginLoader.DeletePengingPlugins(true));
-                Assert.True(PluginLoader.ExtractPengingPlugins(true));
+                Assert.True(PluginLoader.DeletePendingPlugins(true));
+                Assert.True(PluginLoader.ExtractPendingPlugins(true));
 
                 Assert.False(File.Exists(old));
                 Assert.Equal("new", File.ReadAllText(Path.Combine(plugins, "pending-new.txt")));

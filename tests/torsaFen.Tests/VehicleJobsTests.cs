@@ -67,7 +67,7 @@ namespace torsaFen.Tests
                 Assert.Equal("Default fixed wing cruise airspeed.", tips.GetToolTip(safety.Controls.Find("ToolTipIcon_21", true).Single()));
                 safety.Controls.Find("TB_BatteryWarn", true).Single().Text = "25";
                 safety.Controls.Find("TB_CruiseAirspeed", true).Single().Text = "21.5";
-                ((Button)safety.Controls.Find("darkButton1", true).Single()).PerformClick();
+                ((Button)safety.Controls.Find("BTN_ApplySettings", true).Single()).PerformClick();
 
                 Assert.Equal(0.25, app.Vehicle.GetParam("BAT_LOW_THR"), 5);
                 Assert.Equal(21.5, app.Vehicle.GetParam("FW_AIRSPD_TRIM"), 5);
