@@ -950,14 +950,12 @@ namespace torsaFen.MissionStorage
         {
             // If several items share a tag, the last one wins. Null is returned when no item has
             // the tag.
-            var wp = _waypoints.FindLast(x => x.WaypointTag == tag);
-            return wp;
+            return _waypoints.FindLast(x => x.WaypointTag == tag);
         }
 
         public int GetWaypointIndexByTag(int tag)
         {
-            var index = _waypoints.FindLastIndex(x => x.WaypointTag == tag);
-            return index;
+            return _waypoints.FindLastIndex(x => x.WaypointTag == tag);
         }
 
         /// <summary>
@@ -1539,13 +1537,13 @@ namespace torsaFen.MissionStorage
                 // contributes one item per vertex and each circle contributes one item. For
                 // example, a 4-vertex polygon plus 2 circles gives 6. Fences with any other
                 // command are neither counted nor sent.
-                foreach (var fitm in _geofences)
+                foreach (var fenceItem in _geofences)
                 {
-                    if (fitm.Waypoint.id == (ushort)MAVLink.MAV_CMD.FENCE_POLYGON_VERTEX_INCLUSION || fitm.Waypoint.id == (ushort)MAVLink.MAV_CMD.FENCE_POLYGON_VERTEX_EXCLUSION)
+                    if (fenceItem.Waypoint.id == (ushort)MAVLink.MAV_CMD.FENCE_POLYGON_VERTEX_INCLUSION || fenceItem.Waypoint.id == (ushort)MAVLink.MAV_CMD.FENCE_POLYGON_VERTEX_EXCLUSION)
                     {
-                        fencecount += (ushort)fitm.Bounds.Count();
+                        fencecount += (ushort)fenceItem.Bounds.Count();
                     }
-                    else if(fitm.Waypoint.id == (ushort)MAVLink.MAV_CMD.FENCE_CIRCLE_INCLUSION || fitm.Waypoint.id == (ushort)MAVLink.MAV_CMD.FENCE_CIRCLE_EXCLUSION)
+                    else if(fenceItem.Waypoint.id == (ushort)MAVLink.MAV_CMD.FENCE_CIRCLE_INCLUSION || fenceItem.Waypoint.id == (ushort)MAVLink.MAV_CMD.FENCE_CIRCLE_EXCLUSION)
                     {
                         fencecount++;
                     }
@@ -1555,34 +1553,34 @@ namespace torsaFen.MissionStorage
 
                 if (fencecount > 0)
                 {
-                    ushort inj = 0;
+                    ushort fenceSeq = 0;
 
-                    foreach (var fitm in _geofences)
+                    foreach (var fenceItem in _geofences)
                     {
                         ControlPropertyHelper.SetControlPropertyThreadSafe(progressBar, "Value",
-                            (inj * 100 / _geofences.Count) > progressBar.Maximum ? progressBar.Maximum : (inj * 100 / _geofences.Count));
+                            (fenceSeq * 100 / _geofences.Count) > progressBar.Maximum ? progressBar.Maximum : (fenceSeq * 100 / _geofences.Count));
 
                         MAV_MISSION_RESULT result;
 
-                        if (fitm.Waypoint.id == (ushort) MAVLink.MAV_CMD.FENCE_POLYGON_VERTEX_INCLUSION ||
-                            fitm.Waypoint.id == (ushort) MAVLink.MAV_CMD.FENCE_POLYGON_VERTEX_EXCLUSION)
+                        if (fenceItem.Waypoint.id == (ushort) MAVLink.MAV_CMD.FENCE_POLYGON_VERTEX_INCLUSION ||
+                            fenceItem.Waypoint.id == (ushort) MAVLink.MAV_CMD.FENCE_POLYGON_VERTEX_EXCLUSION)
                         {
-                            for (i = 0; i < fitm.Bounds.Count; i++)
+                            for (i = 0; i < fenceItem.Bounds.Count; i++)
                             {
-                                PointLatLng pointll = fitm.Bounds[i];
-                                Locationwp bounds = fitm.Waypoint;
+                                PointLatLng pointll = fenceItem.Bounds[i];
+                                Locationwp bounds = fenceItem.Waypoint;
                                 bounds.lat = pointll.Lat;
                                 bounds.lng = pointll.Lng;
                                 // Every vertex item carries the total vertex count in p1, which is
                                 // the same layout the download loop reads back.
-                                bounds.p1 = (ushort) fitm.Bounds.Count();
+                                bounds.p1 = (ushort) fenceItem.Bounds.Count();
 
-                                // inj is the running sequence number across all fences, so polygon
+                                // fenceSeq is the running sequence number across all fences, so polygon
                                 // vertices and circles share one numbering.
-                                result = port.setWaypoint(bounds, inj++, MAV_FRAME.GLOBAL, 0, 1, type);
+                                result = port.setWaypoint(bounds, fenceSeq++, MAV_FRAME.GLOBAL, 0, 1, type);
 
                                 ControlPropertyHelper.SetControlPropertyThreadSafe(progressBar, "Value",
-                                    (inj * 100 / fitm.Bounds.Count) > progressBar.Maximum ? progressBar.Maximum : (inj * 100 / fitm.Bounds.Count));
+                                    (fenceSeq * 100 / fenceItem.Bounds.Count) > progressBar.Maximum ? progressBar.Maximum : (fenceSeq * 100 / fenceItem.Bounds.Count));
 
                                 switch (result)
                                 {
@@ -1612,12 +1610,12 @@ namespace torsaFen.MissionStorage
                                 }
                             }
                         }
-                        else if (fitm.Waypoint.id == (ushort) MAVLink.MAV_CMD.FENCE_CIRCLE_INCLUSION ||
-                                 fitm.Waypoint.id == (ushort) MAVLink.MAV_CMD.FENCE_CIRCLE_EXCLUSION)
+                        else if (fenceItem.Waypoint.id == (ushort) MAVLink.MAV_CMD.FENCE_CIRCLE_INCLUSION ||
+                                 fenceItem.Waypoint.id == (ushort) MAVLink.MAV_CMD.FENCE_CIRCLE_EXCLUSION)
                         {
                             // A circle fence is sent as a single item, with p1 taken from the
                             // stored waypoint (the radius, as set by ModifyFenceRadius).
-                            result = port.setWaypoint(fitm.Waypoint, inj++, MAV_FRAME.GLOBAL, 0, 1, type);
+                            result = port.setWaypoint(fenceItem.Waypoint, fenceSeq++, MAV_FRAME.GLOBAL, 0, 1, type);
                         }
                     }
                 }
@@ -1626,26 +1624,26 @@ namespace torsaFen.MissionStorage
 
                 type = 2; // rally items
 
-                int ri = 0;
+                int rallySeq = 0;
 
                 port.setWaypointCount((ushort)_rallypoints.Count, type);
 
                 foreach(var rally in _rallypoints)
                 {
                     ControlPropertyHelper.SetControlPropertyThreadSafe(progressBar, "Value",
-                            (ri * 100 / _rallypoints.Count) > progressBar.Maximum ? progressBar.Maximum : (ri * 100 / _rallypoints.Count));
+                            (rallySeq * 100 / _rallypoints.Count) > progressBar.Maximum ? progressBar.Maximum : (rallySeq * 100 / _rallypoints.Count));
 
                     frame = Common.getWaypointFrame(rally.Waypoint.id, MAV_FRAME.GLOBAL_RELATIVE_ALT);
 
                     // Each rally point is sent with its own sequence number; its result is not
                     // inspected.
-                    var result = port.setWaypoint(rally.Waypoint, (ushort)ri, frame, 0, 0, type);
+                    var result = port.setWaypoint(rally.Waypoint, (ushort)rallySeq, frame, 0, 0, type);
 
-                    ri++;
+                    rallySeq++;
                 }
 
                 // The rally acknowledgement is sent only when at least one rally point was sent.
-                if (ri > 0)
+                if (rallySeq > 0)
                     port.sendMissionAck(type);
 
             }
@@ -1822,51 +1820,51 @@ namespace torsaFen.MissionStorage
         {
             if (plan.geoFence.polygons != null)
             {
-                foreach (var fnz in plan.geoFence.polygons)
+                foreach (var fencePolygon in plan.geoFence.polygons)
                 {
                     GeoFence geofence = new GeoFence();
                     geofence.Bounds = new List<PointLatLngAlt>();
 
-                    for (int i = 0; i < fnz.polygon.Count; i++)
+                    for (int i = 0; i < fencePolygon.polygon.Count; i++)
                     {
-                        float.TryParse(fnz.polygon[i][0], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out float lat);
-                        float.TryParse(fnz.polygon[i][1], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out float lng);
+                        float.TryParse(fencePolygon.polygon[i][0], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out float lat);
+                        float.TryParse(fencePolygon.polygon[i][1], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out float lng);
                         // Polygon fence vertices are loaded at altitude 0.
                         PointLatLngAlt tmp = new PointLatLngAlt(lat, lng, 0);
                         geofence.Bounds.Add(tmp);
                     }
 
                     Locationwp p = new Locationwp();
-                    if (fnz.exclusion)
+                    if (fencePolygon.exclusion)
                         p.id = (ushort)MAV_CMD.FENCE_POLYGON_VERTEX_EXCLUSION;
                     else
                         p.id = (ushort)MAV_CMD.FENCE_POLYGON_VERTEX_INCLUSION;
                     geofence.Waypoint = p;
-                    geofence.Name = fnz.name;
+                    geofence.Name = fencePolygon.name;
                     _geofences.Add(geofence);
                 }
             }
             if (plan.geoFence.circles != null)
             {
-                foreach (var fnz in plan.geoFence.circles)
+                foreach (var fenceCircle in plan.geoFence.circles)
                 {
                     GeoFence geofence = new GeoFence();
                     geofence.Bounds = new List<PointLatLngAlt>();
-                    float.TryParse(fnz._params[0], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out float lat);
-                    float.TryParse(fnz._params[1], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out float lng);
+                    float.TryParse(fenceCircle._params[0], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out float lat);
+                    float.TryParse(fenceCircle._params[1], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out float lng);
                     // The circle params list holds latitude, longitude and radius, and the radius
                     // is stored in p1.
-                    float.TryParse(fnz._params[2], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out float cir);
+                    float.TryParse(fenceCircle._params[2], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out float radius);
                     Locationwp p = new Locationwp();
-                    if (fnz.exclusion)
+                    if (fenceCircle.exclusion)
                         p.id = (ushort)MAV_CMD.FENCE_CIRCLE_EXCLUSION;
                     else
                         p.id = (ushort)MAV_CMD.FENCE_CIRCLE_INCLUSION;
                     p.lat = lat;
                     p.lng = lng;
-                    p.p1 = cir;
+                    p.p1 = radius;
                     geofence.Waypoint = p;
-                    geofence.Name = fnz.name;
+                    geofence.Name = fenceCircle.name;
                     _geofences.Add(geofence);
                 }
             }

@@ -896,15 +896,15 @@ namespace torsaFen.Forms.Docking
 
             try
             {
-                int sta = WaypointList.SelectedIndices[0];
+                int start = WaypointList.SelectedIndices[0];
                 int end = WaypointList.SelectedIndices[1];
 
                 // The start index is passed one past the first selected waypoint. Example: with 2
                 // and 5 selected the call is GetMissionDistance(3, 5). Any exception only shows a
                 // failure text.
-                int distance_in_meters = MainView.Mission.GetMissionDistance(sta + 1, end);
+                int distance_in_meters = MainView.Mission.GetMissionDistance(start + 1, end);
 
-                InfoLabelText.Text = String.Format("Flight distance between waypoints {0} and {1}:\n\n{2} m", sta, end, distance_in_meters);
+                InfoLabelText.Text = String.Format("Flight distance between waypoints {0} and {1}:\n\n{2} m", start, end, distance_in_meters);
                 InfoLabelText.Visible = true;
             }
             catch

@@ -234,6 +234,6 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
 
             // Return list
             return uiControls.ToArray();
-        }   // UI_CGrid
+        }   // GenerateControls
     }       // Component class
 }           // Namespace
