@@ -58,7 +58,7 @@ namespace torsaFen.Forms.Docking
         }
         private gdPlannerTools _selectedTool = gdPlannerTools.WAYPOINT;
 
-        private WeatherForecast WF = new WeatherForecast();
+        private WeatherForecast weatherForecast = new WeatherForecast();
         /// <summary>
         /// Item1 marks a pending survey or corridor redraw; Item2 is that item's tag.
         /// </summary>
@@ -446,7 +446,7 @@ namespace torsaFen.Forms.Docking
             get
             {
                 UpdateWeather();
-                return WF.WindSpeed;
+                return weatherForecast.WindSpeed;
             }
         }
 
@@ -459,20 +459,20 @@ namespace torsaFen.Forms.Docking
         /// <summary>
         /// Docked means the control has a parent. The update loop idles otherwise.
         /// </summary>
-        private bool IsOnDock { get { return (this.Parent == null ? false : true); } }
+        private bool IsOnDock { get { return this.Parent != null; } }
 
         private void UpdateWeather()
         {                 
             // Weather is only fetched with network access and a successful forecast for the map
             // centre. Otherwise the last panel stays as it was.
             if (!MainView.isNetworkAvailable) return;
-            if (!WF.GetForecast(MainMap.Position.Lat, MainMap.Position.Lng)) return;
+            if (!weatherForecast.GetForecast(MainMap.Position.Lat, MainMap.Position.Lng)) return;
 
             // draw weather
-            if (WF.CloudsType.Length != 0)
+            if (weatherForecast.CloudsType.Length != 0)
             {
                 WeatherPanel.Visible = true;
-                switch (WF.CloudsType)
+                switch (weatherForecast.CloudsType)
                 {
                     case "clear sky":
                         WeatherIcon.Image = Properties.Resources.clear_sky;
@@ -507,18 +507,18 @@ namespace torsaFen.Forms.Docking
                 }
 
                 string wind_direction = "N";
-                if ((WF.WindDirection >= 337.5f && WF.WindDirection < 22.5f)) wind_direction = "N";
-                else if ((WF.WindDirection >= 22.5f && WF.WindDirection < 67.5f)) wind_direction = "NE";
-                else if ((WF.WindDirection >= 67.5f && WF.WindDirection < 112.5f)) wind_direction = "E";
-                else if ((WF.WindDirection >= 112.5f && WF.WindDirection < 157.5f)) wind_direction = "SE";
-                else if ((WF.WindDirection >= 157.5f && WF.WindDirection < 202.5f)) wind_direction = "S";
-                else if ((WF.WindDirection >= 202.5f && WF.WindDirection < 247.5f)) wind_direction = "SW";
-                else if ((WF.WindDirection >= 247.5f && WF.WindDirection < 292.5f)) wind_direction = "W";
-                else if ((WF.WindDirection >= 292.5f && WF.WindDirection < 337.5f)) wind_direction = "NW";
+                if ((weatherForecast.WindDirection >= 337.5f && weatherForecast.WindDirection < 22.5f)) wind_direction = "N";
+                else if ((weatherForecast.WindDirection >= 22.5f && weatherForecast.WindDirection < 67.5f)) wind_direction = "NE";
+                else if ((weatherForecast.WindDirection >= 67.5f && weatherForecast.WindDirection < 112.5f)) wind_direction = "E";
+                else if ((weatherForecast.WindDirection >= 112.5f && weatherForecast.WindDirection < 157.5f)) wind_direction = "SE";
+                else if ((weatherForecast.WindDirection >= 157.5f && weatherForecast.WindDirection < 202.5f)) wind_direction = "S";
+                else if ((weatherForecast.WindDirection >= 202.5f && weatherForecast.WindDirection < 247.5f)) wind_direction = "SW";
+                else if ((weatherForecast.WindDirection >= 247.5f && weatherForecast.WindDirection < 292.5f)) wind_direction = "W";
+                else if ((weatherForecast.WindDirection >= 292.5f && weatherForecast.WindDirection < 337.5f)) wind_direction = "NW";
 
-                WeatherInfoString1.Text = "Temp: " + MainView.UnitsConverter.TemperatureToDisplayUnits(WF.Temperature).ToString("0.0") + " " + MainView.UnitsConverter.GetTemperatureUnits;
-                WeatherInfoString1.Text += "   ";
-                WeatherInfoString1.Text += "Wind: " + wind_direction + " " + MainView.UnitsConverter.SpeedToDisplayUnits(WF.WindSpeed).ToString("0.0") + " " + MainView.UnitsConverter.GetSpeedUnits;
+                WeatherInfoString.Text = "Temp: " + MainView.UnitsConverter.TemperatureToDisplayUnits(weatherForecast.Temperature).ToString("0.0") + " " + MainView.UnitsConverter.GetTemperatureUnits;
+                WeatherInfoString.Text += "   ";
+                WeatherInfoString.Text += "Wind: " + wind_direction + " " + MainView.UnitsConverter.SpeedToDisplayUnits(weatherForecast.WindSpeed).ToString("0.0") + " " + MainView.UnitsConverter.GetSpeedUnits;
             }
         }
 
@@ -1001,8 +1001,7 @@ namespace torsaFen.Forms.Docking
                     #region Survey flight plan
                     if (o is GMapMarkerSurvey)
                     {
-                        // 50000 is the id this code uses for survey grid items.
-                        bool isSurveySelected = MainView.Mission.GetCurrentWaypoint().Waypoint.id == 50000;
+                        bool isSurveySelected = MainView.Mission.GetCurrentWaypoint().Waypoint.id == (ushort)MAVLink.MAV_CMD.SURVEY_BOX;
                         GMapMarkerSurvey ols = o as GMapMarkerSurvey;
                         int tag = 0;
                         try
@@ -1044,8 +1043,7 @@ namespace torsaFen.Forms.Docking
                     #region Coridor flight plan
                     if (o is GMapMarkerCoridor)
                     {
-                        // 50001 is the id this code uses for corridor items.
-                        bool isSelected = MainView.Mission.GetCurrentWaypoint().Waypoint.id == 50001;
+                        bool isSelected = MainView.Mission.GetCurrentWaypoint().Waypoint.id == (ushort)MAVLink.MAV_CMD.CORRIDOR_SCAN;
                         GMapMarkerCoridor ols = o as GMapMarkerCoridor;
                         int tag = 0;
                         try
@@ -1450,7 +1448,7 @@ namespace torsaFen.Forms.Docking
                     break;
                 case gdPlannerTools.SURVEY_GRID_PATTERN: // do grid survey
                     {
-                        location.id = 50000;
+                        location.id = (ushort)MAVLink.MAV_CMD.SURVEY_BOX;
                         location.alt = 100;
                     }
                     break;
@@ -1462,7 +1460,7 @@ namespace torsaFen.Forms.Docking
                         {
                             // Clicks with the corridor tool add a bound to a corridor that is the
                             // last mission item, instead of creating a new corridor.
-                            if (MainView.Mission.GetLastWaypoint().Waypoint.id == 50001)
+                            if (MainView.Mission.GetLastWaypoint().Waypoint.id == (ushort)MAVLink.MAV_CMD.CORRIDOR_SCAN)
                             {
                                 GenericMissionItem lastWaypoint = MainView.Mission.GetLastWaypoint();
                                 lastWaypoint.Bounds.Add(new PointLatLngAlt(lat, lng, alt));
@@ -1471,7 +1469,7 @@ namespace torsaFen.Forms.Docking
                                 GenerateFlightRoute();
                                 return; // if last waypoint is corridor type: update and break.
                             }
-                            location.id = 50001;
+                            location.id = (ushort)MAVLink.MAV_CMD.CORRIDOR_SCAN;
                             location.alt = 100;
                         }
                         break;
@@ -1806,7 +1804,7 @@ namespace torsaFen.Forms.Docking
                             break;
                             #endregion
                             #region Non navigation waypoints
-                            case 50000:
+                            case (ushort)MAVLink.MAV_CMD.SURVEY_BOX:
                                 {
                                     GenericMissionItem surveyWaypoint = MainView.Mission.GetWaypoint(i);
                                     surveyWaypoint.Update();
@@ -1824,7 +1822,7 @@ namespace torsaFen.Forms.Docking
                                     ElbeLor.addSurveyGridMarker(waypointTag.ToString(), surveyWaypoint.Bounds, surveyWaypoint.Position, surveyInfo);
                                 }
                                 break;
-                            case 50001:
+                            case (ushort)MAVLink.MAV_CMD.CORRIDOR_SCAN:
                                 {
                                     GenericMissionItem coridor = MainView.Mission.GetWaypoint(i);
                                     coridor.Update();
@@ -1919,8 +1917,8 @@ namespace torsaFen.Forms.Docking
                             // item adds one route point.
                             Route.Add(lastAltPoint);
                             break;
-                        case 50000:
-                        case 50001:
+                        case (ushort)MAVLink.MAV_CMD.SURVEY_BOX:
+                        case (ushort)MAVLink.MAV_CMD.CORRIDOR_SCAN:
                             GenericMissionItem wp = MainView.Mission.GetWaypoint(i);
                             Route.AddRange(wp.Grid);
                             // After a survey or corridor, the next do-command anchors to the last
@@ -3217,7 +3215,7 @@ namespace torsaFen.Forms.Docking
             this.insertPTCAfterToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.setAsCurrentWaypointToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.MapActionsMenu = new DarkUI.Controls.DarkContextMenu();
-            this.flyHereAndLoiterToolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
+            this.flyHereAndLoiterToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.flyToWaypointDialogToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.ToolsPanel = new System.Windows.Forms.Panel();
             this.BTN_wp_Takeoff = new System.Windows.Forms.Button();
@@ -3229,7 +3227,7 @@ namespace torsaFen.Forms.Docking
             this.BTN_wp_Waypoint = new System.Windows.Forms.Button();
             this.WeatherPanel = new System.Windows.Forms.Panel();
             this.WeatherIcon = new System.Windows.Forms.PictureBox();
-            this.WeatherInfoString1 = new DarkUI.Controls.DarkLabel();
+            this.WeatherInfoString = new DarkUI.Controls.DarkLabel();
             this.toolTip = new System.Windows.Forms.ToolTip(this.components);
             this.BTN_ZoomOut = new System.Windows.Forms.Button();
             this.BTN_ZoomIn = new System.Windows.Forms.Button();
@@ -3356,19 +3354,19 @@ namespace torsaFen.Forms.Docking
             this.MapActionsMenu.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(60)))), ((int)(((byte)(63)))), ((int)(((byte)(65)))));
             this.MapActionsMenu.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(220)))), ((int)(((byte)(220)))), ((int)(((byte)(220)))));
             this.MapActionsMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.flyHereAndLoiterToolStripMenuItem1,
+            this.flyHereAndLoiterToolStripMenuItem,
             this.flyToWaypointDialogToolStripMenuItem});
             this.MapActionsMenu.Name = "darkContextMenu";
             this.MapActionsMenu.Size = new System.Drawing.Size(131, 26);
             this.MapActionsMenu.Text = "Point Camera Here";
             // 
-            // flyHereAndLoiterToolStripMenuItem1
+            // flyHereAndLoiterToolStripMenuItem
             // 
-            this.flyHereAndLoiterToolStripMenuItem1.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(220)))), ((int)(((byte)(220)))), ((int)(((byte)(220)))));
-            this.flyHereAndLoiterToolStripMenuItem1.Name = "flyHereAndLoiterToolStripMenuItem1";
-            this.flyHereAndLoiterToolStripMenuItem1.Size = new System.Drawing.Size(130, 22);
-            this.flyHereAndLoiterToolStripMenuItem1.Text = "Loiter here";
-            this.flyHereAndLoiterToolStripMenuItem1.Click += new System.EventHandler(this.goToLocation);
+            this.flyHereAndLoiterToolStripMenuItem.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(220)))), ((int)(((byte)(220)))), ((int)(((byte)(220)))));
+            this.flyHereAndLoiterToolStripMenuItem.Name = "flyHereAndLoiterToolStripMenuItem";
+            this.flyHereAndLoiterToolStripMenuItem.Size = new System.Drawing.Size(130, 22);
+            this.flyHereAndLoiterToolStripMenuItem.Text = "Loiter here";
+            this.flyHereAndLoiterToolStripMenuItem.Click += new System.EventHandler(this.goToLocation);
             // 
             // flyToWaypointDialogToolStripMenuItem
             // 
@@ -3512,7 +3510,7 @@ namespace torsaFen.Forms.Docking
             // 
             this.WeatherPanel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
             this.WeatherPanel.Controls.Add(this.WeatherIcon);
-            this.WeatherPanel.Controls.Add(this.WeatherInfoString1);
+            this.WeatherPanel.Controls.Add(this.WeatherInfoString);
             this.WeatherPanel.Location = new System.Drawing.Point(776, 6);
             this.WeatherPanel.Name = "WeatherPanel";
             this.WeatherPanel.Size = new System.Drawing.Size(223, 32);
@@ -3529,14 +3527,14 @@ namespace torsaFen.Forms.Docking
             this.WeatherIcon.TabIndex = 2;
             this.WeatherIcon.TabStop = false;
             // 
-            // WeatherInfoString1
+            // WeatherInfoString
             // 
-            this.WeatherInfoString1.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(220)))), ((int)(((byte)(220)))), ((int)(((byte)(220)))));
-            this.WeatherInfoString1.Location = new System.Drawing.Point(34, 9);
-            this.WeatherInfoString1.Name = "WeatherInfoString1";
-            this.WeatherInfoString1.Size = new System.Drawing.Size(222, 17);
-            this.WeatherInfoString1.TabIndex = 0;
-            this.WeatherInfoString1.Text = "No Weather Info";
+            this.WeatherInfoString.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(220)))), ((int)(((byte)(220)))), ((int)(((byte)(220)))));
+            this.WeatherInfoString.Location = new System.Drawing.Point(34, 9);
+            this.WeatherInfoString.Name = "WeatherInfoString";
+            this.WeatherInfoString.Size = new System.Drawing.Size(222, 17);
+            this.WeatherInfoString.TabIndex = 0;
+            this.WeatherInfoString.Text = "No Weather Info";
             // 
             // BTN_ZoomOut
             // 
@@ -3897,10 +3895,10 @@ namespace torsaFen.Forms.Docking
         public torsaFen.Forms.CustomControls.InteractiveTextBox ITB_ChangeAirspeed;
         public torsaFen.Forms.CustomControls.InteractiveTextBox ITB_ChangeLoiterRadius;
         public DarkUI.Controls.DarkContextMenu MapActionsMenu;
-        private System.Windows.Forms.ToolStripMenuItem flyHereAndLoiterToolStripMenuItem1;
+        private System.Windows.Forms.ToolStripMenuItem flyHereAndLoiterToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem flyToWaypointDialogToolStripMenuItem;
         private System.Windows.Forms.Panel WeatherPanel;
-        private DarkUI.Controls.DarkLabel WeatherInfoString1;
+        private DarkUI.Controls.DarkLabel WeatherInfoString;
         private System.Windows.Forms.PictureBox WeatherIcon;
         private System.Windows.Forms.ToolTip toolTip;
         public System.Windows.Forms.Button BTN_wp_NoFlyRect;
