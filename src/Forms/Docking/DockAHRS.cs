@@ -345,7 +345,7 @@ namespace torsaFen.Forms.Docking
                         // Math.Abs turns a negative yaw into a positive one, so -20 is shown as
                         // 20. A NaN yaw leaves the last heading in place.
                         if (heading > 360) heading -= 360;
-                        PFD.Heading = (float)Math.Abs(heading);
+                        PFD.Heading = Math.Abs(heading);
                     }
                     PFD.Airspeed = MainView.MavInterface.MAV.cs.VehicleAirSpeed;
                     PFD.Altitude = MainView.MavInterface.MAV.cs.VehicleAltitude;
@@ -481,7 +481,7 @@ namespace torsaFen.Forms.Docking
             this.PFD.BackColor = System.Drawing.Color.Black;
             this.PFD.Dock = System.Windows.Forms.DockStyle.Fill;
             this.PFD.Location = new System.Drawing.Point(0, 25);
-            this.PFD.Name = "ahrS_HUD1";
+            this.PFD.Name = "PFD";
             this.PFD.Size = new System.Drawing.Size(400, 400);
             this.PFD.TabIndex = 15;
             this.PFD.VSync = false;

@@ -245,23 +245,23 @@ namespace torsaFen.Forms.Docking
                         ModeStatus1.Text = MainView.MavInterface.MAV.cs.VehicleFlightMode;
                         // LOITER is shown as GUIDED while MainView.isGuidedModeSet is true.
                         if (MainView.MavInterface.MAV.cs.VehicleFlightMode.Equals("LOITER") && MainView.isGuidedModeSet) ModeStatus1.Text = "GUIDED";
-                        // Status values 0 to 4 map to text. Any other value leaves the previous
+                        // Each VTOL state maps to text. Any other value leaves the previous
                         // text shown.
                         switch (MainView.MavInterface.MAV.cs.VehicleVTOL_Status)
                         {
-                            case 0:
+                            case (uint)VtolState.VTOL_UNDEFINED:
                                 ModeStatus2.Text = "UNKNOWN";
                                 break;
-                            case 1:
+                            case (uint)VtolState.VTOL_TRANSITION_TO_FW:
                                 ModeStatus2.Text = "TRANSITION TO AIRPLANE";
                                 break;
-                            case 2:
+                            case (uint)VtolState.VTOL_TRANSITION_TO_MC:
                                 ModeStatus2.Text = "TRANSITION TO COPTER";
                                 break;
-                            case 3:
+                            case (uint)VtolState.VTOL_QCLIMB:
                                 ModeStatus2.Text = "COPTER";
                                 break;
-                            case 4:
+                            case (uint)VtolState.VTOL_FIXED_WING:
                                 ModeStatus2.Text = "AIRPLANE";
                                 break;
                             default:
@@ -326,7 +326,7 @@ namespace torsaFen.Forms.Docking
         /// <summary>
         /// A tool window with no Parent is treated as not docked.
         /// </summary>
-        bool IsOnDock { get { return Parent == null ? false : true; } }
+        bool IsOnDock { get { return Parent != null; } }
 
         /// <summary>
         /// Sends the mode named by the clicked item's text.
@@ -893,7 +893,7 @@ namespace torsaFen.Forms.Docking
             this.TM3 = new torsaFen.Forms.CustomControls.TelemetryModule();
             this.TM2 = new torsaFen.Forms.CustomControls.TelemetryModule();
             this.TM1 = new torsaFen.Forms.CustomControls.TelemetryModule();
-            this.darkContextMenu1 = new DarkUI.Controls.DarkContextMenu();
+            this.TelemetryGridMenu = new DarkUI.Controls.DarkContextMenu();
             this.changeColumnRowCountToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.ModeStatusGrid = new System.Windows.Forms.TableLayoutPanel();
             this.ModeStatus1 = new System.Windows.Forms.Label();
@@ -904,7 +904,7 @@ namespace torsaFen.Forms.Docking
             this.multirotorToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.fixedWingToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.TelemetryGrid.SuspendLayout();
-            this.darkContextMenu1.SuspendLayout();
+            this.TelemetryGridMenu.SuspendLayout();
             this.ModeStatusGrid.SuspendLayout();
             this.ChangeVTOL_Mode.SuspendLayout();
             this.SuspendLayout();
@@ -917,7 +917,7 @@ namespace torsaFen.Forms.Docking
             this.TelemetryGrid.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 50F));
             this.TelemetryGrid.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 96F));
             this.TelemetryGrid.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 94F));
-            this.TelemetryGrid.ContextMenuStrip = this.darkContextMenu1;
+            this.TelemetryGrid.ContextMenuStrip = this.TelemetryGridMenu;
             this.TelemetryGrid.Controls.Add(this.TM9, 0, 2);
             this.TelemetryGrid.Controls.Add(this.TM8, 3, 1);
             this.TelemetryGrid.Controls.Add(this.TM7, 2, 1);
@@ -1072,14 +1072,14 @@ namespace torsaFen.Forms.Docking
             this.TM1.TresholdMax = 0F;
             this.TM1.TresholdMin = 0F;
             // 
-            // darkContextMenu1
+            // TelemetryGridMenu
             // 
-            this.darkContextMenu1.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(60)))), ((int)(((byte)(63)))), ((int)(((byte)(65)))));
-            this.darkContextMenu1.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(220)))), ((int)(((byte)(220)))), ((int)(((byte)(220)))));
-            this.darkContextMenu1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.TelemetryGridMenu.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(60)))), ((int)(((byte)(63)))), ((int)(((byte)(65)))));
+            this.TelemetryGridMenu.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(220)))), ((int)(((byte)(220)))), ((int)(((byte)(220)))));
+            this.TelemetryGridMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.changeColumnRowCountToolStripMenuItem});
-            this.darkContextMenu1.Name = "darkContextMenu1";
-            this.darkContextMenu1.Size = new System.Drawing.Size(226, 26);
+            this.TelemetryGridMenu.Name = "TelemetryGridMenu";
+            this.TelemetryGridMenu.Size = new System.Drawing.Size(226, 26);
             // 
             // changeColumnRowCountToolStripMenuItem
             // 
@@ -1200,7 +1200,7 @@ namespace torsaFen.Forms.Docking
             this.Tag = "Telemetry";
             this.Resize += new System.EventHandler(this.DockTelemetry_Resize);
             this.TelemetryGrid.ResumeLayout(false);
-            this.darkContextMenu1.ResumeLayout(false);
+            this.TelemetryGridMenu.ResumeLayout(false);
             this.ModeStatusGrid.ResumeLayout(false);
             this.ModeStatusGrid.PerformLayout();
             this.ChangeVTOL_Mode.ResumeLayout(false);
@@ -1210,7 +1210,7 @@ namespace torsaFen.Forms.Docking
 
         #endregion
 
-        private DarkUI.Controls.DarkContextMenu darkContextMenu1;
+        private DarkUI.Controls.DarkContextMenu TelemetryGridMenu;
         private ToolStripMenuItem changeColumnRowCountToolStripMenuItem;
         private Forms.CustomControls.TelemetryModule TM1;
         private Forms.CustomControls.TelemetryModule TM8;
