@@ -1622,8 +1622,8 @@ namespace torsaFen
 
                             // Scales a 0–255 link value to a percentage, e.g. 128 / 255 × 100 =
                             // 50.2, which rounds to 50, and 255 gives 100.
-                            sQualityIndicator.Value1 = (int)Math.Round(rssi / 255f * 100f);
-                            sQualityIndicator.Value2 = (int)Math.Round(remRssi / 255f * 100f);
+                            sQualityIndicator.LocalQuality = (int)Math.Round(rssi / 255f * 100f);
+                            sQualityIndicator.RemoteQuality = (int)Math.Round(remRssi / 255f * 100f);
                             sQualityIndicator.Invalidate();
                         }));
                     }
@@ -2828,8 +2828,8 @@ namespace torsaFen
             this.sQualityIndicator.RSSI = 0;
             this.sQualityIndicator.Size = new Size(25, 29);
             this.sQualityIndicator.ToolTipText = "Signal quality indicator";
-            this.sQualityIndicator.Value1 = 0;
-            this.sQualityIndicator.Value2 = 0;
+            this.sQualityIndicator.LocalQuality = 0;
+            this.sQualityIndicator.RemoteQuality = 0;
             // 
             // MissionWarning
             // 

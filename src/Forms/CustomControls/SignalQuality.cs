@@ -4,22 +4,22 @@ using System.Windows.Forms;
 namespace torsaFen.Forms.CustomControls
 {
     /// <summary>
-    /// A tool strip item showing the link quality: four bars for the local link (Value1, percent) beside four for
-    /// the vehicle's side (Value2), coloured green, orange or red.
+    /// A tool strip item showing the link quality: four bars for the local link (LocalQuality, percent) beside four for
+    /// the vehicle's side (RemoteQuality), coloured green, orange or red.
     /// </summary>
     public class SignalQuality : ToolStripItem
     {
         /// <summary>Raw signal strength, 0 to 255.</summary>
         public int RSSI { get; set; }
-        public int Value1 { get; set; }
-        public int Value2 { get; set; }
+        public int LocalQuality { get; set; }
+        public int RemoteQuality { get; set; }
 
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
             int half = Width / 2;
-            DrawBars(e.Graphics, new Rectangle(1, 4, half - 2, Height - 8), Value1);
-            DrawBars(e.Graphics, new Rectangle(half + 1, 4, half - 2, Height - 8), Value2);
+            DrawBars(e.Graphics, new Rectangle(1, 4, half - 2, Height - 8), LocalQuality);
+            DrawBars(e.Graphics, new Rectangle(half + 1, 4, half - 2, Height - 8), RemoteQuality);
         }
 
         static void DrawBars(Graphics g, Rectangle area, int percent)
