@@ -107,12 +107,12 @@ namespace torsaFen
             // Close runs before the new process starts, so the settings and dock layout are saved
             // first and the new instance reads them.
             Close();
-            var startInfo = new Process();
-            startInfo.StartInfo.FileName = exeName;
-            startInfo.StartInfo.UseShellExecute = true;
-            startInfo.StartInfo.Verb = "runas";
-            startInfo.StartInfo.Arguments = "module_manager";
-            startInfo.Start();
+            var process = new Process();
+            process.StartInfo.FileName = exeName;
+            process.StartInfo.UseShellExecute = true;
+            process.StartInfo.Verb = "runas";
+            process.StartInfo.Arguments = "module_manager";
+            process.Start();
             try
             {
                 // Ends this process right away so the two instances do not share the settings and
@@ -249,14 +249,14 @@ namespace torsaFen
 
             // The first power plan in the list is activated while the GCS runs. The plan that was
             // active at start is restored when the form closes.
-            IPowerManager pmp = PowerManagerProvider.CreatePowerManager();
-            PowerPlan plan = pmp.GetCurrentPlan();
-            List<PowerPlan> pPlans = pmp.GetPlans();
-            if(pPlans.Count > 0)
+            IPowerManager powerManager = PowerManagerProvider.CreatePowerManager();
+            PowerPlan plan = powerManager.GetCurrentPlan();
+            List<PowerPlan> powerPlans = powerManager.GetPlans();
+            if(powerPlans.Count > 0)
             {
-                if (pPlans[0] != null)
+                if (powerPlans[0] != null)
                 {
-                    pmp.SetActive(pPlans[0]);
+                    powerManager.SetActive(powerPlans[0]);
                 }
             }
 
@@ -266,7 +266,7 @@ namespace torsaFen
             FormClosing += (sender, e) =>
             {
                 if(plan != null && !e.Cancel)
-                    pmp.SetActive(plan);
+                    powerManager.SetActive(plan);
             };
         }
 
@@ -392,7 +392,7 @@ namespace torsaFen
 
             // Zoom 7 is the default when no zoom was saved.
             if (Settings.Instance["maplast_zoom"] != null)
-                _dockMap.MainMap.Zoom = (double)Settings.Instance.GetFloat("maplast_zoom");
+                _dockMap.MainMap.Zoom = Settings.Instance.GetFloat("maplast_zoom");
             else
                 _dockMap.MainMap.Zoom = 7;
 
@@ -905,11 +905,11 @@ namespace torsaFen
 
         void ApplyThemeToConnectionMenu()
         {
-            foreach (var item1 in CMB_ConnectionDropDown.DropDownItems)
+            foreach (var dropDownItem in CMB_ConnectionDropDown.DropDownItems)
             {
-                if (item1 is ToolStripDropDownButton)
+                if (dropDownItem is ToolStripDropDownButton)
                 {
-                    var item = item1 as ToolStripDropDownButton;
+                    var item = dropDownItem as ToolStripDropDownButton;
 
                     // Night mode gives black text on connection items and day mode gives white.
                     if (!isDayMode)
@@ -1034,7 +1034,6 @@ namespace torsaFen
         {
             try
             {
-                var result = false;
                 var ping = new Ping();
                 var buffer = new byte[32];
                 var options = new PingOptions();
@@ -1044,12 +1043,9 @@ namespace torsaFen
                 // Treated as online if any of the three pings succeeds. Evaluation stops at the
                 // first success, and each ping waits up to 1000 ms, so a fully offline check
                 // blocks for about 3 s on the calling thread.
-                if (!(ping.Send(hosts[0], 1000, buffer, options).Status != IPStatus.Success &&
+                return !(ping.Send(hosts[0], 1000, buffer, options).Status != IPStatus.Success &&
                     ping.Send(hosts[1], 1000, buffer, options).Status != IPStatus.Success) ||
-                    ping.Send(hosts[2], 1000, buffer, options).Status == IPStatus.Success) result = true;
-                else result = false;
-
-                return result;
+                    ping.Send(hosts[2], 1000, buffer, options).Status == IPStatus.Success;
             }
             catch (Exception)
             {
@@ -1199,10 +1195,10 @@ namespace torsaFen
             Settings.Instance["MainLocX"] = Location.X.ToString();
             Settings.Instance["MainLocY"] = Location.Y.ToString();
             
-                Settings.Instance["maplast_zoom"] = _dockMap.MainMap.Zoom.ToString();
-                Settings.Instance["maplast_lat"] = _dockMap.MainMap.Position.Lat.ToString();
-                Settings.Instance["maplast_lng"] = _dockMap.MainMap.Position.Lng.ToString();
-                                
+            Settings.Instance["maplast_zoom"] = _dockMap.MainMap.Zoom.ToString();
+            Settings.Instance["maplast_lat"] = _dockMap.MainMap.Position.Lat.ToString();
+            Settings.Instance["maplast_lng"] = _dockMap.MainMap.Position.Lng.ToString();
+
             // Stores the selected connection, including a UDP config name or "AUTO". InitUI
             // restores it into the drop-down.
             Settings.Instance["PortName"] = CMB_ConnectionDropDown.Text;
@@ -1607,7 +1603,7 @@ namespace torsaFen
                     // at the last send, so about one per second. The gap is not fixed: a send at
                     // 12:00:05.990 and the next at 12:00:06.001 are 11 ms apart. The RSSI refresh
                     // is queued to the UI thread on the same beat.
-                    if (!(heartbeatSend.Second == DateTime.Now.Second))
+                    if (heartbeatSend.Second != DateTime.Now.Second)
                     {
                         MavInterface.sendHeartBeat();
                         heartbeatSend = DateTime.Now;
@@ -1720,8 +1716,8 @@ namespace torsaFen
             // The cache is cleared in ServerOnly mode with an empty provider, so no tiles are read
             // while files are deleted. The previous mode and provider are restored even on
             // failure.
-            AccessMode temp = GMaps.Instance.Mode;
-            var old = _dockMap.MainMap.MapProvider;
+            AccessMode previousMode = GMaps.Instance.Mode;
+            var previousProvider = _dockMap.MainMap.MapProvider;
 
             try
             {
@@ -1736,8 +1732,8 @@ namespace torsaFen
                 DarkMessageBox.ShowError("Unable to delete cache folder. Folder is read-only.", "Write protection error.", DarkDialogButton.Ok);
             }
 
-            GMaps.Instance.Mode = temp;
-            _dockMap.MainMap.MapProvider = old;
+            GMaps.Instance.Mode = previousMode;
+            _dockMap.MainMap.MapProvider = previousProvider;
             // Points the map at the configured cache folder again after clearing.
             _dockMap.MainMap.CacheLocation = Settings.GetMapCacheDirectory();
         }
@@ -1817,7 +1813,7 @@ namespace torsaFen
             using (OpenFileDialog fd = new OpenFileDialog())
             {
                 fd.Filter = "Mission File|*.plan";
-                DialogResult result = fd.ShowDialog();
+                fd.ShowDialog();
                 string file = fd.FileName;
 
                 if (File.Exists(file))
@@ -1840,7 +1836,7 @@ namespace torsaFen
             using (OpenFileDialog fd = new OpenFileDialog())
             {
                 fd.Filter = "Mission File|*.plan";
-                DialogResult result = fd.ShowDialog();
+                fd.ShowDialog();
                 string file = fd.FileName;
 
                 if (File.Exists(file))
@@ -1989,7 +1985,7 @@ namespace torsaFen
 
                     string telemlog = Settings.Instance.LogDir + Path.DirectorySeparatorChar + dt + ".tlog";
                     // Tlog - full telemetry session retranslation
-                    MavInterface.logfile = new BufferedStream(File.Open(Settings.Instance.LogDir + Path.DirectorySeparatorChar + dt + ".tlog", FileMode.CreateNew, FileAccess.ReadWrite, FileShare.None));
+                    MavInterface.logfile = new BufferedStream(File.Open(telemlog, FileMode.CreateNew, FileAccess.ReadWrite, FileShare.None));
                     // TelemetryLogger - important parameters retranslation
                     try {
                         Logger.StartBackgroundLogger(Settings.Instance.LogDir + Path.DirectorySeparatorChar + dt + ".csv", MavInterface.MAV.cs);
@@ -2059,7 +2055,7 @@ namespace torsaFen
                     DarkMessageBox.ShowError("Update service not available. Please retry later.", "Update wizard", DarkDialogButton.Close);
                     return;
                 }
-                    if (isUpdateAvailable)
+                if (isUpdateAvailable)
                 {
                     if (DarkMessageBox.ShowInformation("New software update is available. Proceed update?", "Update wizard", DarkDialogButton.YesNo) == DialogResult.Yes)
                     {
