@@ -625,7 +625,7 @@ namespace torsaFen
         {
             // Reads the version held by the MainView interface, not by this instance. True for
             // major above 1, or 1 with minor above 8, that is 1.9 and later.
-            get => MainView.MavInterface.MAV.cs.FwMajorVersion > 1 ? true : MainView.MavInterface.MAV.cs.FwMajorVersion == 1 && MainView.MavInterface.MAV.cs.FwMinorVersion > 8 ? true : false;
+            get => MainView.MavInterface.MAV.cs.FwMajorVersion > 1 || (MainView.MavInterface.MAV.cs.FwMajorVersion == 1 && MainView.MavInterface.MAV.cs.FwMinorVersion > 8);
         }
 
         public List<GMap.NET.PointLatLng> gimbal_los_points = new List<GMap.NET.PointLatLng>();
@@ -1340,13 +1340,13 @@ namespace torsaFen
                         _battery_status_vehicle = packet.ToStructure<mavlink_battery_status_t>();
                     }
                     // 99000
-                    packet = MAV.getPacket(99000);
+                    packet = MAV.getPacket((uint)MAVLINK_MSG_ID.PAYLOAD_BATTERY_STATUS);
                     if (packet != null)
                     {
                         _battery_status_payload = packet.ToStructure<mavlink_battery_status_t>();
                     }
                     // 99003
-                    packet = MAV.getPacket(99003);
+                    packet = MAV.getPacket((uint)MAVLINK_MSG_ID.NV_GND_CRS_REPORT);
                     if (packet != null)
                     {
                         _gnd_report = new mavlink_v2_extension_GndCrsReport_t();
@@ -1363,10 +1363,10 @@ namespace torsaFen
                         // Any Nav Vision report refreshes this time stamp, which NV_Connected
                         // compares against.
                         NV_MessageSeen = DateTime.Now;
-                        MAV.clearPacket(99003);
+                        MAV.clearPacket((uint)MAVLINK_MSG_ID.NV_GND_CRS_REPORT);
                     }
                     // 99002
-                    packet = MAV.getPacket(99002);
+                    packet = MAV.getPacket((uint)MAVLINK_MSG_ID.NV_LOS_REPORT);
                     if (packet != null)
                     {
                         _los_report = new mavlink_v2_extension_LosReport_t();
@@ -1379,16 +1379,16 @@ namespace torsaFen
                         {
                             gimbal_los_points.Clear();
                             if (_los_report.upperLeftLat != 400.0f)
-                                gimbal_los_points.Add(new PointLatLngAlt((double)_los_report.upperLeftLat, (double)_los_report.upperLeftLon));
+                                gimbal_los_points.Add(new PointLatLngAlt(_los_report.upperLeftLat, _los_report.upperLeftLon));
                             if (_los_report.upperRightLat != 400.0f)
-                                gimbal_los_points.Add(new PointLatLngAlt((double)_los_report.upperRightLat, (double)_los_report.upperRightLon));
+                                gimbal_los_points.Add(new PointLatLngAlt(_los_report.upperRightLat, _los_report.upperRightLon));
                             if (_los_report.lowerRightLat != 400.0f)
-                                gimbal_los_points.Add(new PointLatLngAlt((double)_los_report.lowerRightLat, (double)_los_report.lowerRightLon));
+                                gimbal_los_points.Add(new PointLatLngAlt(_los_report.lowerRightLat, _los_report.lowerRightLon));
                             if (_los_report.lowerLeftLat != 400.0f)
-                                gimbal_los_points.Add(new PointLatLngAlt((double)_los_report.lowerLeftLat, (double)_los_report.lowerLeftLon));
+                                gimbal_los_points.Add(new PointLatLngAlt(_los_report.lowerLeftLat, _los_report.lowerLeftLon));
                         }
                         NV_MessageSeen = DateTime.Now;
-                        MAV.clearPacket(99002);
+                        MAV.clearPacket((uint)MAVLINK_MSG_ID.NV_LOS_REPORT);
                     }
                     // 248
                     packet = MAV.getPacket((uint)MAVLINK_MSG_ID.V2_EXTENSION);
@@ -1512,7 +1512,7 @@ namespace torsaFen
                         // The reply echoes the incoming time and sequence number and is addressed
                         // back to the sender's system and component, so the sender can match it
                         // and measure round-trip time.
-                        mavlink_ping_t ping2 = new mavlink_ping_t()
+                        mavlink_ping_t reply = new mavlink_ping_t()
                         {
                             time_usec = ping.time_usec,
                             seq = ping.seq,
@@ -1522,7 +1522,7 @@ namespace torsaFen
                         // A failed send is only logged, so the rest of this pass still runs.
                         try
                         {
-                            MainView.MavInterface.generatePacket((int)MAVLINK_MSG_ID.PING, ping2, MainView.MavInterface.sysidcurrent, MainView.MavInterface.compidcurrent);
+                            MainView.MavInterface.generatePacket((int)MAVLINK_MSG_ID.PING, reply, MainView.MavInterface.sysidcurrent, MainView.MavInterface.compidcurrent);
                         }
                         catch
                         {
@@ -1692,7 +1692,6 @@ namespace torsaFen
                     packet = MAV.getPacket((uint)MAVLINK_MSG_ID.VIBRATION);
                     if (packet != null)
                     {
-                        mavlink_vibration_t vibe = packet.ToStructure<mavlink_vibration_t>();
                         MAV.clearPacket((uint)MAVLINK_MSG_ID.VIBRATION);
                     }
                     packet = MAV.getPacket((uint)MAVLINK_MSG_ID.FLIGHT_INFORMATION);
@@ -1722,7 +1721,6 @@ namespace torsaFen
                     packet = MAV.getPacket((uint)MAVLINK_MSG_ID.STATUSTEXT);
                     if (packet != null)
                     {
-                        mavlink_statustext_t msg = packet.ToStructure<mavlink_statustext_t>();
                         MAV.clearPacket((uint)MAVLINK_MSG_ID.STATUSTEXT);
                     }
 
@@ -1730,7 +1728,7 @@ namespace torsaFen
                     if (packet != null)
                     {
                         mavlink_distance_sensor_t distance = packet.ToStructure<mavlink_distance_sensor_t>();
-                        dist_sensor = (float)((float)distance.current_distance * 0.01f);
+                        dist_sensor = distance.current_distance * 0.01f;
                         MAV.clearPacket((uint)MAVLINK_MSG_ID.DISTANCE_SENSOR);
                     }
                     packet = MAV.getPacket((uint)MAVLINK_MSG_ID.RADIO_STATUS);
@@ -1741,11 +1739,11 @@ namespace torsaFen
                     }
                     // Message 99001 has the radio-status layout and feeds the LTE link fields,
                     // separate from the main radio.
-                    packet = MAV.getPacket(99001);
+                    packet = MAV.getPacket((uint)MAVLINK_MSG_ID.RADIO_STATUS_LTE);
                     if (packet != null)
                     {
                         _radio_status_lte = packet.ToStructure<mavlink_radio_status_t>();
-                        MAV.clearPacket(99001);
+                        MAV.clearPacket((uint)MAVLINK_MSG_ID.RADIO_STATUS_LTE);
                     }
                     packet = MAV.getPacket((uint)MAVLINK_MSG_ID.ADSB_VEHICLE);
                     if (packet != null)
