@@ -505,15 +505,15 @@ namespace torsaFen.Forms
                     double value;
 
                     // Set Critical Battery action type
-                    int beha = 0;
-                    if (LowBatteryOption_1.Checked) { beha = 0; }
-                    else if (LowBatteryOption_2.Checked) { beha = 1; }
-                    else if (LowBatteryOption_3.Checked) { beha = 2; }
-                    else if (LowBatteryOption_4.Checked) { beha = 3; }
+                    int lowBatteryAction = 0;
+                    if (LowBatteryOption_1.Checked) { lowBatteryAction = 0; }
+                    else if (LowBatteryOption_2.Checked) { lowBatteryAction = 1; }
+                    else if (LowBatteryOption_3.Checked) { lowBatteryAction = 2; }
+                    else if (LowBatteryOption_4.Checked) { lowBatteryAction = 3; }
                     // The action type is written whatever the text fields hold. Each numeric field
                     // below is written only when it validates on its own, so one click can send
                     // some values and skip others.
-                    MainView.MavInterface.setParam("COM_LOW_BAT_ACT", beha,false);
+                    MainView.MavInterface.setParam("COM_LOW_BAT_ACT", lowBatteryAction,false);
 
                     // Write battery parameters
                     if (ValidateFields(TB_BatteryWarn, 0, 100))
@@ -535,12 +535,12 @@ namespace torsaFen.Forms
                     }
 
                     // Set RC Loss action type
-                    int behr = 0;
-                    if (RCLossOption_1.Checked) { behr = 0; }
-                    else if (RCLossOption_2.Checked) { behr = 1; }
-                    else if (RCLossOption_3.Checked) { behr = 2; }
-                    else if (RCLossOption_4.Checked) { behr = 3; }
-                    MainView.MavInterface.setParam("NAV_RCL_ACT", behr, false);
+                    int rcLossAction = 0;
+                    if (RCLossOption_1.Checked) { rcLossAction = 0; }
+                    else if (RCLossOption_2.Checked) { rcLossAction = 1; }
+                    else if (RCLossOption_3.Checked) { rcLossAction = 2; }
+                    else if (RCLossOption_4.Checked) { rcLossAction = 3; }
+                    MainView.MavInterface.setParam("NAV_RCL_ACT", rcLossAction, false);
 
                     // Write RC Loss parameters
                     if (ValidateFields(TB_RcLossTimeout, 0, 300))
@@ -550,12 +550,12 @@ namespace torsaFen.Forms
                     }
 
                     // Set DataLink Loss action type
-                    int behd = 0;
-                    if (TelemetryLossOption_1.Checked) { behd = 0; }
-                    else if (TelemetryLossOption_2.Checked) { behd = 1; }
-                    else if (TelemetryLossOption_3.Checked) { behd = 2; }
-                    else if (TelemetryLossOption_4.Checked) { behd = 3; }
-                    MainView.MavInterface.setParam("NAV_DLL_ACT", behd, false);
+                    int dataLinkLossAction = 0;
+                    if (TelemetryLossOption_1.Checked) { dataLinkLossAction = 0; }
+                    else if (TelemetryLossOption_2.Checked) { dataLinkLossAction = 1; }
+                    else if (TelemetryLossOption_3.Checked) { dataLinkLossAction = 2; }
+                    else if (TelemetryLossOption_4.Checked) { dataLinkLossAction = 3; }
+                    MainView.MavInterface.setParam("NAV_DLL_ACT", dataLinkLossAction, false);
 
                     // Write Telemetry Loss parameters
                     if (ValidateFields(TB_DataLinkLossTimeout, 0, 300))
@@ -565,12 +565,12 @@ namespace torsaFen.Forms
                     }
 
                     // Set Geo Breach action type
-                    int behg = 0;
-                    if (GeoBreachOption_1.Checked) { behg = 0; }
-                    else if (GeoBreachOption_2.Checked) { behg = 1; }
-                    else if (GeoBreachOption_3.Checked) { behg = 2; }
-                    else if (GeoBreachOption_4.Checked) { behg = 3; }
-                    MainView.MavInterface.setParam("GF_ACTION", behg, false);
+                    int geofenceAction = 0;
+                    if (GeoBreachOption_1.Checked) { geofenceAction = 0; }
+                    else if (GeoBreachOption_2.Checked) { geofenceAction = 1; }
+                    else if (GeoBreachOption_3.Checked) { geofenceAction = 2; }
+                    else if (GeoBreachOption_4.Checked) { geofenceAction = 3; }
+                    MainView.MavInterface.setParam("GF_ACTION", geofenceAction, false);
 
                     // Write Geofence parameters
                     if (ValidateFields(TB_GeofenceRadius, float.MinValue, float.MaxValue))
