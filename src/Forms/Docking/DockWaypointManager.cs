@@ -44,10 +44,10 @@ namespace torsaFen.Forms.Docking
         private DarkUI.Controls.DarkButton BTN_FenceTab;
         private DarkUI.Controls.DarkTextBox LonInput;
         private DarkUI.Controls.DarkTextBox LatInput;
-        private DarkUI.Controls.DarkLabel label2;
+        private DarkUI.Controls.DarkLabel LonLabel;
         private System.Windows.Forms.Panel LonContainer;
         private System.Windows.Forms.Panel LatContainer;
-        private DarkUI.Controls.DarkLabel label1;
+        private DarkUI.Controls.DarkLabel LatLabel;
         private DarkUI.Controls.DarkContextMenu WaypointListContextMenu;
 
         bool IsOnDock
@@ -55,7 +55,7 @@ namespace torsaFen.Forms.Docking
             get
             {
                 // Docked means the window has a parent control.
-                return Parent != null ? true : false;
+                return Parent != null;
             }
         }
 
@@ -227,9 +227,9 @@ namespace torsaFen.Forms.Docking
                 // SplitterDistance is measured from the top, so the bottom height is subtracted
                 // from the container height. The result is clamped at 0 when the request exceeds
                 // the container.
-                int height1 = MainContainer.Height - height;
-                if (height1 < 0) height1 = 0;
-                MainContainer.SplitterDistance = height1;
+                int splitterDistance = MainContainer.Height - height;
+                if (splitterDistance < 0) splitterDistance = 0;
+                MainContainer.SplitterDistance = splitterDistance;
             });
         }
 
@@ -247,9 +247,9 @@ namespace torsaFen.Forms.Docking
             {
                 // Example: 659 px tall at 0.5 gives a 330 px bottom pane and a splitter at 329.
                 int height = (int)Math.Round(MainContainer.Height * percent);
-                int height1 = MainContainer.Height - height;
-                if (height1 < 0) height1 = 0;
-                MainContainer.SplitterDistance = height1;
+                int splitterDistance = MainContainer.Height - height;
+                if (splitterDistance < 0) splitterDistance = 0;
+                MainContainer.SplitterDistance = splitterDistance;
             });
         }
         bool LatLonPanelVisible
@@ -1355,9 +1355,9 @@ namespace torsaFen.Forms.Docking
             this.ContentPanel = new System.Windows.Forms.Panel();
             this.LonContainer = new System.Windows.Forms.Panel();
             this.LonInput = new DarkUI.Controls.DarkTextBox();
-            this.label2 = new DarkUI.Controls.DarkLabel();
+            this.LonLabel = new DarkUI.Controls.DarkLabel();
             this.LatContainer = new System.Windows.Forms.Panel();
-            this.label1 = new DarkUI.Controls.DarkLabel();
+            this.LatLabel = new DarkUI.Controls.DarkLabel();
             this.LatInput = new DarkUI.Controls.DarkTextBox();
             this.DynamicControls = new System.Windows.Forms.Panel();
             this.WaypointInfoLabel = new DarkUI.Controls.DarkLabel();
@@ -1497,7 +1497,7 @@ namespace torsaFen.Forms.Docking
             // LonContainer
             // 
             this.LonContainer.Controls.Add(this.LonInput);
-            this.LonContainer.Controls.Add(this.label2);
+            this.LonContainer.Controls.Add(this.LonLabel);
             this.LonContainer.Dock = System.Windows.Forms.DockStyle.Top;
             this.LonContainer.Location = new System.Drawing.Point(3, 91);
             this.LonContainer.Name = "LonContainer";
@@ -1516,20 +1516,20 @@ namespace torsaFen.Forms.Docking
             this.LonInput.Size = new System.Drawing.Size(110, 20);
             this.LonInput.TabIndex = 5;
             // 
-            // label2
+            // LonLabel
             // 
-            this.label2.Dock = System.Windows.Forms.DockStyle.Left;
-            this.label2.ForeColor = System.Drawing.Color.FromArgb(220, 220, 220);
-            this.label2.Location = new System.Drawing.Point(3, 3);
-            this.label2.Name = "label2";
-            this.label2.Size = new System.Drawing.Size(57, 19);
-            this.label2.TabIndex = 3;
-            this.label2.Text = "Longitude:";
-            this.label2.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.LonLabel.Dock = System.Windows.Forms.DockStyle.Left;
+            this.LonLabel.ForeColor = System.Drawing.Color.FromArgb(220, 220, 220);
+            this.LonLabel.Location = new System.Drawing.Point(3, 3);
+            this.LonLabel.Name = "LonLabel";
+            this.LonLabel.Size = new System.Drawing.Size(57, 19);
+            this.LonLabel.TabIndex = 3;
+            this.LonLabel.Text = "Longitude:";
+            this.LonLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             // 
             // LatContainer
             // 
-            this.LatContainer.Controls.Add(this.label1);
+            this.LatContainer.Controls.Add(this.LatLabel);
             this.LatContainer.Controls.Add(this.LatInput);
             this.LatContainer.Dock = System.Windows.Forms.DockStyle.Top;
             this.LatContainer.Location = new System.Drawing.Point(3, 66);
@@ -1538,16 +1538,16 @@ namespace torsaFen.Forms.Docking
             this.LatContainer.Size = new System.Drawing.Size(290, 25);
             this.LatContainer.TabIndex = 6;
             // 
-            // label1
+            // LatLabel
             // 
-            this.label1.Dock = System.Windows.Forms.DockStyle.Left;
-            this.label1.ForeColor = System.Drawing.Color.FromArgb(220, 220, 220);
-            this.label1.Location = new System.Drawing.Point(3, 3);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(48, 19);
-            this.label1.TabIndex = 2;
-            this.label1.Text = "Latitude:";
-            this.label1.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.LatLabel.Dock = System.Windows.Forms.DockStyle.Left;
+            this.LatLabel.ForeColor = System.Drawing.Color.FromArgb(220, 220, 220);
+            this.LatLabel.Location = new System.Drawing.Point(3, 3);
+            this.LatLabel.Name = "LatLabel";
+            this.LatLabel.Size = new System.Drawing.Size(48, 19);
+            this.LatLabel.TabIndex = 2;
+            this.LatLabel.Text = "Latitude:";
+            this.LatLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             // 
             // LatInput
             // 
