@@ -1481,22 +1481,22 @@ namespace torsaFen.MissionStorage
                     // command, starting from the item's stored frame.
                     frame = Common.getWaypointFrame(cmd.id, (MAVLink.MAV_FRAME)waypoints[a].frame);
 
-                    var ans = port.setWaypoint(cmd, (ushort)a, frame, 1, 1, type); // 1 = perm
-                    switch (ans)
+                    var result = port.setWaypoint(cmd, (ushort)a, frame, 1, 1, type); // 1 = perm
+                    switch (result)
                     {
                         // On MAV_MISSION_ERROR, a partial update is requested for this single
                         // index and the item is sent once more. The result of that retry is not
                         // checked again.
                         case (MAV_MISSION_RESULT.MAV_MISSION_ERROR): //timeout
                             port.setWPPartialUpdate((ushort)a, totalwpcountforloop);
-                            ans = port.setWaypoint(cmd, (ushort)a, frame, 0, 1, type); // 1 = perm
+                            result = port.setWaypoint(cmd, (ushort)a, frame, 0, 1, type); // 1 = perm
                             break;
                         case (MAV_MISSION_RESULT.MAV_MISSION_NO_SPACE):  // 4 - not enough space
                             DarkMessageBox.ShowWarning("Upload failed, please reduce the number of wp's", "Warning",
                                 DarkDialogButton.Ok);
                             return false;
                         case (MAV_MISSION_RESULT.MAV_MISSION_INVALID): //5
-                            DarkMessageBox.ShowError("Upload failed, mission was rejected by the UAV,\n item had a bad option wp# " + a + " " + ans,
+                            DarkMessageBox.ShowError("Upload failed, mission was rejected by the UAV,\n item had a bad option wp# " + a + " " + result,
                                 "Error", DarkDialogButton.Ok);
                             return false;
                         case (MAV_MISSION_RESULT.MAV_MISSION_INVALID_SEQUENCE): // wrong sequence
@@ -1516,7 +1516,7 @@ namespace torsaFen.MissionStorage
                             break;
                         default:
                             DarkMessageBox.ShowError("Upload wps failed " + Enum.Parse(typeof(MAVLink.MAV_CMD), cmd.id.ToString())
-                                + " " + Enum.Parse(typeof(MAVLink.MAV_MISSION_RESULT), ans.ToString()), "Error", DarkDialogButton.Ok);
+                                + " " + result, "Error", DarkDialogButton.Ok);
                             return false;
                     }
                 }
@@ -2015,12 +2015,12 @@ namespace torsaFen.MissionStorage
                                 item.grid.turnAroundDistance = (int)wp.Overshoot;
                                 item.grid.isGrid = wp.isGrid;
 
-                                foreach (var gl in wp.Bounds)
+                                foreach (var vertex in wp.Bounds)
                                 {
-                                    var ar = new List<string>();
-                                    ar.Add(gl.Lat.ToString(System.Globalization.CultureInfo.InvariantCulture));
-                                    ar.Add(gl.Lng.ToString(System.Globalization.CultureInfo.InvariantCulture));
-                                    item.polygon.Add(ar);
+                                    var coordinates = new List<string>();
+                                    coordinates.Add(vertex.Lat.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                                    coordinates.Add(vertex.Lng.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                                    item.polygon.Add(coordinates);
                                 }
                                 item.type = "ComplexItem";
                                 qgFile.mission.items.Add(item);
@@ -2057,12 +2057,12 @@ namespace torsaFen.MissionStorage
                                 item.grid.turnAroundDistance = (int)wp.Overshoot;
                                 item.grid.laneSeparation = wp.LaneSeparation;
 
-                                foreach (var gl in wp.Bounds)
+                                foreach (var vertex in wp.Bounds)
                                 {
-                                    var ar = new List<string>();
-                                    ar.Add(gl.Lat.ToString(System.Globalization.CultureInfo.InvariantCulture));
-                                    ar.Add(gl.Lng.ToString(System.Globalization.CultureInfo.InvariantCulture));
-                                    item.polygon.Add(ar);
+                                    var coordinates = new List<string>();
+                                    coordinates.Add(vertex.Lat.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                                    coordinates.Add(vertex.Lng.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                                    item.polygon.Add(coordinates);
                                 }
                                 item.type = "ComplexItem";
                                 qgFile.mission.items.Add(item);
