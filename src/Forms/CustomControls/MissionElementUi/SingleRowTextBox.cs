@@ -138,9 +138,6 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
             }
         }
 
-        private bool _showChevronIcon;
-
-
         /// <summary>
         /// Defines how this control should interface with the <see cref="CustomTextBox"/>
         /// </summary>

@@ -21,11 +21,11 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
             SingleRowTable GroundSampling = new SingleRowTable("Ground Sampling(cm/pix):", sGrid.GroundRes.GSD_CM.ToString("0.00"));
             SingleRowTable GroundResWidth = new SingleRowTable("GroundRes Width(m):", sGrid.GroundRes.GroundResWidth.ToString("0.0"));
             SingleRowTable GroundResHeight = new SingleRowTable("GroundRes Height(m):", sGrid.GroundRes.GroundResHeight.ToString("0.0"));
-            // Frame 3 is the relative-altitude frame; any other frame reads as absolute, or as
+            // GLOBAL_RELATIVE_ALT reads as relative altitude; any other frame reads as absolute, or as
             // height over terrain when terrain following is on. The same label rule is repeated in
             // the three menu handlers and must stay in step with this one.
-            SingleRowTextBox surveyAltitude = new SingleRowTextBox(sGrid.frame == 3 ? "Altitude Relative (m):" : sGrid.doTerrainFollowing ? "Over Terrain (m):" : "Altitude Absolute (m):", (float)sGrid.Altitude, 10, float.MaxValue, 10, false);
-            SingleRowTextBox surveyAltitude2 = new SingleRowTextBox(sGrid.frame == 3 ? "Altitude2 Relative (m):" : sGrid.doTerrainFollowing ? "Over Terrain2 (m):" : "Altitude2 Absolute (m):", (float)sGrid.Altitude2, 10, float.MaxValue, 10, false);
+            SingleRowTextBox surveyAltitude = new SingleRowTextBox(sGrid.frame == (int)MAVLink.MAV_FRAME.GLOBAL_RELATIVE_ALT ? "Altitude Relative (m):" : sGrid.doTerrainFollowing ? "Over Terrain (m):" : "Altitude Absolute (m):", (float)sGrid.Altitude, 10, float.MaxValue, 10, false);
+            SingleRowTextBox surveyAltitude2 = new SingleRowTextBox(sGrid.frame == (int)MAVLink.MAV_FRAME.GLOBAL_RELATIVE_ALT ? "Altitude2 Relative (m):" : sGrid.doTerrainFollowing ? "Over Terrain2 (m):" : "Altitude2 Absolute (m):", (float)sGrid.Altitude2, 10, float.MaxValue, 10, false);
             // A height of 0 hides the second altitude row rather than removing it, so it stays in
             // the list and can reappear when the cross pattern is toggled.
             surveyAltitude2.Height = sGrid.DoCrosspattern ? 27 : 0;
@@ -81,8 +81,8 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
                 sGrid.doTerrainFollowing = false;
                 sGrid.frame = (int)MAVLink.MAV_FRAME.GLOBAL;
                 MainView.Mission.ModifyWaypointFrame(WaypointID, MAVLink.MAV_FRAME.GLOBAL, false);
-                surveyAltitude.LabelText = (sGrid.frame == 3 ? "Altitude Relative (m):" : sGrid.doTerrainFollowing ? "Over Terrain (m):" : "Altitude Absolute (m):");
-                surveyAltitude2.LabelText = (sGrid.frame == 3 ? "Altitude2 Relative (m):" : sGrid.doTerrainFollowing ? "Over Terrain2 (m):" : "Altitude2 Absolute (m):");
+                surveyAltitude.LabelText = (sGrid.frame == (int)MAVLink.MAV_FRAME.GLOBAL_RELATIVE_ALT ? "Altitude Relative (m):" : sGrid.doTerrainFollowing ? "Over Terrain (m):" : "Altitude Absolute (m):");
+                surveyAltitude2.LabelText = (sGrid.frame == (int)MAVLink.MAV_FRAME.GLOBAL_RELATIVE_ALT ? "Altitude2 Relative (m):" : sGrid.doTerrainFollowing ? "Over Terrain2 (m):" : "Altitude2 Absolute (m):");
             };
 
             menuRelative.Click += (s, e) =>
@@ -90,8 +90,8 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
                 sGrid.doTerrainFollowing = false;
                 sGrid.frame = (int)MAVLink.MAV_FRAME.GLOBAL_RELATIVE_ALT;
                 MainView.Mission.ModifyWaypointFrame(WaypointID, MAVLink.MAV_FRAME.GLOBAL_RELATIVE_ALT, false);
-                surveyAltitude.LabelText = (sGrid.frame == 3 ? "Altitude Relative (m):" : sGrid.doTerrainFollowing ? "Over Terrain (m):" : "Altitude Absolute (m):");
-                surveyAltitude2.LabelText = (sGrid.frame == 3 ? "Altitude2 Relative (m):" : sGrid.doTerrainFollowing ? "Over Terrain2 (m):" : "Altitude2 Absolute (m):");
+                surveyAltitude.LabelText = (sGrid.frame == (int)MAVLink.MAV_FRAME.GLOBAL_RELATIVE_ALT ? "Altitude Relative (m):" : sGrid.doTerrainFollowing ? "Over Terrain (m):" : "Altitude Absolute (m):");
+                surveyAltitude2.LabelText = (sGrid.frame == (int)MAVLink.MAV_FRAME.GLOBAL_RELATIVE_ALT ? "Altitude2 Relative (m):" : sGrid.doTerrainFollowing ? "Over Terrain2 (m):" : "Altitude2 Absolute (m):");
             };
 
             menuTerrain.Click += (s, e) =>
@@ -99,8 +99,8 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
                 sGrid.doTerrainFollowing = true;
                 sGrid.frame = (int)MAVLink.MAV_FRAME.GLOBAL;
                 MainView.Mission.ModifyWaypointFrame(WaypointID, MAVLink.MAV_FRAME.GLOBAL, false);
-                surveyAltitude.LabelText = (sGrid.frame == 3 ? "Altitude Relative (m):" : sGrid.doTerrainFollowing ? "Over Terrain (m):" : "Altitude Absolute (m):");
-                surveyAltitude2.LabelText = (sGrid.frame == 3 ? "Altitude2 Relative (m):" : sGrid.doTerrainFollowing ? "Over Terrain2 (m):" : "Altitude2 Absolute (m):");
+                surveyAltitude.LabelText = (sGrid.frame == (int)MAVLink.MAV_FRAME.GLOBAL_RELATIVE_ALT ? "Altitude Relative (m):" : sGrid.doTerrainFollowing ? "Over Terrain (m):" : "Altitude Absolute (m):");
+                surveyAltitude2.LabelText = (sGrid.frame == (int)MAVLink.MAV_FRAME.GLOBAL_RELATIVE_ALT ? "Altitude2 Relative (m):" : sGrid.doTerrainFollowing ? "Over Terrain2 (m):" : "Altitude2 Absolute (m):");
             };
             optionsMenu.MenuItems.AddRange(new MenuItem[] { menuAbsolute, menuRelative, menuTerrain });
 
