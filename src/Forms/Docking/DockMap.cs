@@ -1342,15 +1342,15 @@ namespace torsaFen.Forms.Docking
                     }
                     else if (ElbeLor.CurrentRectMarker.InnerMarker is GMapMarkerFenceCircle)
                     {
-                        int tag2 = 0;
+                        int fenceTag = 0;
                         try
                         {
-                            int.TryParse(ElbeLor.CurrentRectMarker.Tag.ToString(), out tag2);
+                            int.TryParse(ElbeLor.CurrentRectMarker.Tag.ToString(), out fenceTag);
                         }
                         catch { }
                         try
                         {
-                            MainView.Mission.ModifyFencePosition(tag2, new PointLatLngAlt(ElbeLor.MouseDownEnd.Lat, ElbeLor.MouseDownEnd.Lng, 0));
+                            MainView.Mission.ModifyFencePosition(fenceTag, new PointLatLngAlt(ElbeLor.MouseDownEnd.Lat, ElbeLor.MouseDownEnd.Lng, 0));
                         }
                         catch{ }
                     }
@@ -1476,13 +1476,13 @@ namespace torsaFen.Forms.Docking
                     }
                 case gdPlannerTools.GEOFENCE:
                     {
-                        location.id = 5002;
+                        location.id = (ushort)MAVLink.MAV_CMD.FENCE_POLYGON_VERTEX_EXCLUSION;
                         location.alt = 35;
                     }
                     break;
                 case gdPlannerTools.GEOFENCE_CIRCLE:
                     {
-                        location.id = 5004;
+                        location.id = (ushort)MAVLink.MAV_CMD.FENCE_CIRCLE_EXCLUSION;
                         location.alt = 35;
                         location.p1 = 100;
                     }
@@ -1496,7 +1496,7 @@ namespace torsaFen.Forms.Docking
                     break;
                 case gdPlannerTools.RALLY:
                     {
-                        location.id = 5100;
+                        location.id = (ushort)MAVLink.MAV_CMD.RALLY_POINT;
                         location.alt = (float)srtm.getAltitude(location.lat, location.lng, 16).alt;
                     }
                     break;
@@ -1530,13 +1530,13 @@ namespace torsaFen.Forms.Docking
                     {
                         // The id is set again because the first-item rule above may have replaced
                         // it with takeoff.
-                        location.id = 5002;
+                        location.id = (ushort)MAVLink.MAV_CMD.FENCE_POLYGON_VERTEX_EXCLUSION;
                         MainView.Mission.AddFence(location);
                     }
                     break;
                 case gdPlannerTools.GEOFENCE_CIRCLE:
                     {
-                        location.id = 5004;
+                        location.id = (ushort)MAVLink.MAV_CMD.FENCE_CIRCLE_EXCLUSION;
                         MainView.Mission.AddFence(location);
                     }
                     break;
@@ -1605,9 +1605,9 @@ namespace torsaFen.Forms.Docking
                         // home 200 m, waypoint alt 100 m, terrain 250 m gives 200 + 100 - 250 = 50
                         // m AGL.
                         int AGL = (int)Math.Floor(mission.HomePosition.alt + alt - srtm.getAltitude(lat, lng, 16).alt);
-                        // Frame 0 means the altitude is already absolute, so only the terrain is
+                        // The GLOBAL frame means the altitude is already absolute, so only the terrain is
                         // subtracted. Example: alt 400 m over terrain 250 m gives 150 m AGL.
-                        if (wp.Waypoint.frame == 0)
+                        if (wp.Waypoint.frame == (byte)MAVLink.MAV_FRAME.GLOBAL)
                             AGL = (int)Math.Floor(alt - srtm.getAltitude(lat, lng, 16).alt);
 
                         alt = Math.Floor(alt);
@@ -1848,37 +1848,37 @@ namespace torsaFen.Forms.Docking
             }
 
             // Draw geo fence.
-            int i2 = 0;
+            int fenceIndex = 0;
             foreach (GeoFence geoFence in mission.GetGeoFences())
             {
-                bool selected = i2 == selectedGeofence;
+                bool selected = fenceIndex == selectedGeofence;
 
-                // Ids 5001/5002 are polygon fences and 5003/5004 are circles. The first of each
-                // pair gives geoId 0 and the second 1. The planner tools add 5002 and 5004.
-                if (geoFence.Waypoint.id == 5001 || geoFence.Waypoint.id == 5002)
+                // Inclusion fences give geoId 0 and exclusion fences 1. The planner tools add
+                // exclusion fences.
+                if (geoFence.Waypoint.id == (ushort)MAVLink.MAV_CMD.FENCE_POLYGON_VERTEX_INCLUSION || geoFence.Waypoint.id == (ushort)MAVLink.MAV_CMD.FENCE_POLYGON_VERTEX_EXCLUSION)
                 {
                     // The fence index in the list serves as the marker tag that picking and
                     // dragging read back.
-                    int geoId = geoFence.Waypoint.id == 5001 ? 0 : 1;
+                    int geoId = geoFence.Waypoint.id == (ushort)MAVLink.MAV_CMD.FENCE_POLYGON_VERTEX_INCLUSION ? 0 : 1;
                     
                     //pollygon view
-                    ElbeLor.addGeoFenceMarker(i2.ToString(), geoFence.Bounds, geoId, selected);
+                    ElbeLor.addGeoFenceMarker(fenceIndex.ToString(), geoFence.Bounds, geoId, selected);
                 }
-                else if (geoFence.Waypoint.id == 5003 || geoFence.Waypoint.id == 5004)
+                else if (geoFence.Waypoint.id == (ushort)MAVLink.MAV_CMD.FENCE_CIRCLE_INCLUSION || geoFence.Waypoint.id == (ushort)MAVLink.MAV_CMD.FENCE_CIRCLE_EXCLUSION)
                 {
-                    int geoId = geoFence.Waypoint.id == 5003 ? 0 : 1;
-                    ElbeLor.addGeoFenceCircleMarker(i2.ToString(), geoFence.Waypoint.lng, geoFence.Waypoint.lat, geoFence.Waypoint.p1, geoId, selected);
+                    int geoId = geoFence.Waypoint.id == (ushort)MAVLink.MAV_CMD.FENCE_CIRCLE_INCLUSION ? 0 : 1;
+                    ElbeLor.addGeoFenceCircleMarker(fenceIndex.ToString(), geoFence.Waypoint.lng, geoFence.Waypoint.lat, geoFence.Waypoint.p1, geoId, selected);
                 }
-                i2++;
+                fenceIndex++;
             }
             
             // Draw rallypoints.
-            int i3 = 0;
+            int rallyIndex = 0;
             foreach (RallyPoint rallyPoint in mission.GetRallyPoints())
             {
-                bool selected = i3 == selectedRally;
-                ElbeLor.addRallyPointMarker(i3.ToString(), "Rally Point", rallyPoint.Waypoint.lng, rallyPoint.Waypoint.lat);
-                i3++;
+                bool selected = rallyIndex == selectedRally;
+                ElbeLor.addRallyPointMarker(rallyIndex.ToString(), "Rally Point", rallyPoint.Waypoint.lng, rallyPoint.Waypoint.lat);
+                rallyIndex++;
             }
             GenerateFlightRoute();
         }
