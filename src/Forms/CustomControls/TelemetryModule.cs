@@ -75,7 +75,7 @@ namespace torsaFen.Forms.CustomControls
         }
 
         /// <summary>Sizes the fonts to the tile: the value takes about half its height.</summary>
-        public void GetFontSize()
+        public void UpdateFontSize()
         {
             float valueSize = Math.Max(8f, Math.Min(28f, (Height - Caption.Height) * 0.45f));
             Value.Font = new Font(Font.FontFamily, valueSize, FontStyle.Bold, GraphicsUnit.Pixel);
@@ -85,7 +85,7 @@ namespace torsaFen.Forms.CustomControls
         protected override void OnResize(EventArgs e)
         {
             base.OnResize(e);
-            if (Parent != null) GetFontSize();
+            if (Parent != null) UpdateFontSize();
         }
     }
 }

@@ -122,8 +122,7 @@ namespace torsaFen.Forms.Docking
             // The capacity can only be changed while the link is open and the vehicle is disarmed.
             if (!MainView.MavInterface.BaseStream.IsOpen || MainView.MavInterface.MAV.cs.IsVehicleArmed)
                 return;
-            var me = e;
-            if (me.Button == MouseButtons.Right)
+            if (e.Button == MouseButtons.Right)
             {
                 InitBatteryMenu();
                 BatteryTypeMenu.Show(BatteryValue, new Point(0, BatteryValue.Height));
@@ -136,23 +135,23 @@ namespace torsaFen.Forms.Docking
             BatterySet.Add("GD 12 Ah", 12000);
             BatterySet.Add("GD 20 Ah", 20000);
             BatterySet.Add("GD 24 Ah", 24000);
-            var HWsettingDirPath = string.Format("{0}{1}Plugins{2}batt_data", Environment.CurrentDirectory, Path.DirectorySeparatorChar, Path.DirectorySeparatorChar);
-            if (Directory.Exists(HWsettingDirPath))
+            var batteryDataDirPath = string.Format("{0}{1}Plugins{2}batt_data", Environment.CurrentDirectory, Path.DirectorySeparatorChar, Path.DirectorySeparatorChar);
+            if (Directory.Exists(batteryDataDirPath))
             {
                 // Files are read in path order, so capacities taken from files are listed after
                 // the four built-in presets and in file-name order.
-                var filesCsv = Directory.GetFiles(HWsettingDirPath, "*.*")
+                var filesCsv = Directory.GetFiles(batteryDataDirPath, "*.*")
                     .Where(s => s.EndsWith(".csv") || s.EndsWith(".CSV"))
                     .OrderBy(f => f);
                 foreach (var file in filesCsv)
                 {
                     // Strips the directory from the path and keeps only the file name, so the
                     // regex sees a name like "batt_6S16000.csv".
-                    string cs = file.Remove(0, file.LastIndexOf('\\') + Path.DirectorySeparatorChar.ToString().Length);
+                    string fileName = file.Remove(0, file.LastIndexOf('\\') + Path.DirectorySeparatorChar.ToString().Length);
                     // Regex.Split keeps the captured groups in its result. For "batt_6S16000.csv"
                     // the tokens are "", "batt_6S", "16000", ".csv", "". The first token that
                     // parses as a number is the capacity in mAh.
-                    string[] tokens = System.Text.RegularExpressions.Regex.Split(cs, @"(batt_{1}[0-9]+S{1})([0-9]+)(.[a-zA-Z]+)", System.Text.RegularExpressions.RegexOptions.Singleline);
+                    string[] tokens = System.Text.RegularExpressions.Regex.Split(fileName, @"(batt_{1}[0-9]+S{1})([0-9]+)(.[a-zA-Z]+)", System.Text.RegularExpressions.RegexOptions.Singleline);
                     foreach (var s in tokens)
                     {
                         float val;
@@ -240,15 +239,15 @@ namespace torsaFen.Forms.Docking
                     // Only one item may show as ticked. Every item is cleared first, and then the
                     // clicked one is ticked, even if writing the parameter later fails.
                     UncheckAllBatteries();
-                    var temp = sender as ToolStripMenuItem;
-                    temp.Checked = true;
+                    var clickedItem = sender as ToolStripMenuItem;
+                    clickedItem.Checked = true;
                     if (MainView.MavInterface.BaseStream.IsOpen)
                     {
                         try
                         {
                             // Item text is used as the dictionary key, so a menu label must match
                             // its BatterySet key exactly.
-                            var selected = BatterySet[temp.Text];
+                            var selected = BatterySet[clickedItem.Text];
                             if (MainView.MavInterface.setParam("BAT_CAPACITY", selected, true))
                             {
                                 MainView.MavInterface.MAV.cs.messages.Add(DateTime.Now.ToLongTimeString() + "\t[INFO]:\tAircraft battery capacity changed to " + selected.ToString() + " mAh");

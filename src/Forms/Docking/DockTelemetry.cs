@@ -69,9 +69,9 @@ namespace torsaFen.Forms.Docking
             // in changeModeMenuItem_Click.
             foreach (String menu in Common.GetAvailableModes())
             {
-                ToolStripMenuItem modeItemMn = new ToolStripMenuItem { Text = menu };
-                modeItemMn.Click += new System.EventHandler(changeModeMenuItem_Click);
-                ChangeModeMenu.Items.Add(modeItemMn);
+                ToolStripMenuItem modeItem = new ToolStripMenuItem { Text = menu };
+                modeItem.Click += new System.EventHandler(changeModeMenuItem_Click);
+                ChangeModeMenu.Items.Add(modeItem);
             }
 
             ModeStatus1.Cursor = Cursors.Hand;
@@ -411,7 +411,7 @@ namespace torsaFen.Forms.Docking
             TelemetryGrid.ColumnCount = colCount;
             // Integer division: 3 columns gives 33, not 33.3. The column dialog accepts only
             // counts of 1 or more.
-            float tempWid = 100 / TelemetryGrid.ColumnCount;
+            float columnWidth = 100 / TelemetryGrid.ColumnCount;
             // This height is replaced at the end of the method by RowCount * 65.
             TelemetryGrid.Height = TelemetryGrid.Width / TelemetryGrid.ColumnCount * TelemetryGrid.RowCount;
 
@@ -422,7 +422,7 @@ namespace torsaFen.Forms.Docking
                 // kept but unused.
                 if (!(TelemetryGrid.ColumnStyles.Count > c)) TelemetryGrid.ColumnStyles.Add(new ColumnStyle());
                 TelemetryGrid.ColumnStyles[c].SizeType = SizeType.Percent;
-                TelemetryGrid.ColumnStyles[c].Width = tempWid;
+                TelemetryGrid.ColumnStyles[c].Width = columnWidth;
             }
 
             for (int c = 0; c < TelemetryGrid.RowCount; c++)
@@ -452,7 +452,7 @@ namespace torsaFen.Forms.Docking
                 newControl.Caption.DoubleClick += new EventHandler(TM_DoubleClick);
                 TelemetryGrid.Controls.Add(newControl);
                 // Called after Add, once the module has a parent in the grid.
-                newControl.GetFontSize();
+                newControl.UpdateFontSize();
             }
 
             // For example, 3 rows give 195 px.
@@ -465,14 +465,14 @@ namespace torsaFen.Forms.Docking
         private void UpdateModeStatusGrid(int colCount)
         {
             ModeStatusGrid.ColumnCount = colCount;
-            float tempWid = 100 / ModeStatusGrid.ColumnCount;
+            float columnWidth = 100 / ModeStatusGrid.ColumnCount;
 
             //This block sets relative size for modules
             for (int c = 0; c < ModeStatusGrid.ColumnCount; c++)
             {
                 if (!(ModeStatusGrid.ColumnStyles.Count > c)) ModeStatusGrid.ColumnStyles.Add(new ColumnStyle());
                 ModeStatusGrid.ColumnStyles[c].SizeType = SizeType.Percent;
-                ModeStatusGrid.ColumnStyles[c].Width = tempWid;
+                ModeStatusGrid.ColumnStyles[c].Width = columnWidth;
             }
         }
 
@@ -536,16 +536,16 @@ namespace torsaFen.Forms.Docking
                 ForeColor = DarkUI.Config.Colors.LightText
             };
 
-            object objectHolingProperties = MainView.MavInterface.MAV.cs;
-            Type myObjectType = objectHolingProperties.GetType();
+            object currentState = MainView.MavInterface.MAV.cs;
+            Type stateType = currentState.GetType();
 
             int MaxWidth = 0;
 
             List<string> Labels = new List<string>();
 
-            foreach (System.Reflection.PropertyInfo pi in myObjectType.GetProperties())
+            foreach (System.Reflection.PropertyInfo pi in stateType.GetProperties())
             {
-                var value = pi.GetValue(objectHolingProperties, null);
+                var value = pi.GetValue(currentState, null);
                 if (value == null)
                 {
                     continue;
@@ -607,7 +607,7 @@ namespace torsaFen.Forms.Docking
 
                 CheckBox chk_box_quickview = new CheckBox
                 {
-                    Checked = (parent.Tag?.ToString() == Labels[key] ? true : false),
+                    Checked = parent.Tag?.ToString() == Labels[key],
                     Text = label,
                     Name = Labels[key],
                     Tag = parent,
@@ -816,7 +816,7 @@ namespace torsaFen.Forms.Docking
         }
 
         /// <summary>
-        /// Requests a VTOL transition with parameter 3, which the status switch displays as COPTER.
+        /// Requests a VTOL transition to VTOL_QCLIMB, which the status switch displays as COPTER.
         /// </summary>
         private void multirotorToolStripMenuItem_Click(object sender, EventArgs e)
         {
@@ -828,7 +828,7 @@ namespace torsaFen.Forms.Docking
             Task.Run(() => {
                 try
                 {
-                    MainView.MavInterface.doCommand(MAVLink.MAV_CMD.DO_VTOL_TRANSITION, 3, 0, 0, 0, 0, 0, 0, true);
+                    MainView.MavInterface.doCommand(MAVLink.MAV_CMD.DO_VTOL_TRANSITION, (float)VtolState.VTOL_QCLIMB, 0, 0, 0, 0, 0, 0, true);
                 }
                 catch
                 {
@@ -841,7 +841,7 @@ namespace torsaFen.Forms.Docking
         }
 
         /// <summary>
-        /// Requests a VTOL transition with parameter 4, which the status switch displays as
+        /// Requests a VTOL transition to VTOL_FIXED_WING, which the status switch displays as
         /// AIRPLANE.
         /// </summary>
         private void fixedWingToolStripMenuItem_Click(object sender, EventArgs e)
@@ -854,7 +854,7 @@ namespace torsaFen.Forms.Docking
             Task.Run(() => {
                 try
                 {
-                    MainView.MavInterface.doCommand(MAVLink.MAV_CMD.DO_VTOL_TRANSITION, 4, 0, 0, 0, 0, 0, 0, true);
+                    MainView.MavInterface.doCommand(MAVLink.MAV_CMD.DO_VTOL_TRANSITION, (float)VtolState.VTOL_FIXED_WING, 0, 0, 0, 0, 0, 0, true);
                 }
                 catch {
                     MainView.MavInterface.MAV.cs.messages.Add(DateTime.Now.ToLongTimeString() + "\t" + "[GCS]:" + "\t" + "Change VTOL mode command failed");
