@@ -1132,10 +1132,10 @@ namespace torsaFen
                 // triangle's sine rule, but stays defined with no crosswind or no wind at all.
                 double _groundSpeed = _Airspeed_Apparent * Math.Cos(_trueAirspeedCorrectionAngle * (Math.PI / 180)) - _WindSpeed * Math.Cos(_angleFromUAVtoWindReverted * (Math.PI / 180)); // ground speed along the course
                 
-                double _MyForecast = _DistanceHome / _groundSpeed;
-                if (Double.IsNaN(_MyForecast))
+                double _timeHome = _DistanceHome / _groundSpeed;
+                if (Double.IsNaN(_timeHome))
                     return 0;
-                return _MyForecast < 0 ? 0 : _MyForecast;
+                return _timeHome < 0 ? 0 : _timeHome;
             }
             catch
             {

@@ -186,7 +186,7 @@ namespace torsaFen
             this.mavInterface.MAV.OnPacketReceived += MAV_OnPacketReceived;
         }
 
-        FileStream ms;
+        FileStream logFile;
         UInt16 logID;
         uint offset = 0;
         /// <summary>
@@ -202,7 +202,7 @@ namespace torsaFen
         /// </summary>
         public void DownloadToFile(Utilities.IProgressReporterDialog progress_sender, ushort logID, string fullPath, uint logsize = 0)
         {
-            ms = new FileStream(fullPath, FileMode.Create, FileAccess.Write);
+            logFile = new FileStream(fullPath, FileMode.Create, FileAccess.Write);
 
             this.logID = logID;
             offset = 0;
@@ -212,24 +212,24 @@ namespace torsaFen
             RequestLogData(this.logID, offset, 90);
 
             progress_sender.Aborted += (s, e) => {
-                ms.Close();
+                logFile.Close();
                 mavInterface.MAV.OnPacketReceived -= MAV_OnPacketReceived;
                 isFinished = true;
             };
             uint lastBytesDownloaded = 0;
             uint deltaBytesDownloaded = 0;
-            DateTime date1 = System.DateTime.Now;
+            DateTime windowStart = System.DateTime.Now;
 
             // After five consecutive one-second windows with no new bytes, the chunk at the
             // current offset is requested again.
             int noDataCounter = 5;
             while (!isFinished)
             {                
-                if (System.DateTime.Now > date1.AddSeconds(1))
+                if (System.DateTime.Now > windowStart.AddSeconds(1))
                 {
                     deltaBytesDownloaded = totalBytesDownloaded - lastBytesDownloaded;
                     lastBytesDownloaded = totalBytesDownloaded;
-                    date1 = System.DateTime.Now;
+                    windowStart = System.DateTime.Now;
                     if (deltaBytesDownloaded == 0)
                         noDataCounter--;
                     else
@@ -286,9 +286,9 @@ namespace torsaFen
             if (logdata.id == logID && logdata.ofs == offset )
             {
                 // Keeps the file position aligned with the log offset before writing.
-                if (ms.Position != logdata.ofs)
-                    ms.Seek(logdata.ofs, SeekOrigin.Begin);
-                ms.Write(logdata.data, 0, logdata.count);                
+                if (logFile.Position != logdata.ofs)
+                    logFile.Seek(logdata.ofs, SeekOrigin.Begin);
+                logFile.Write(logdata.data, 0, logdata.count);                
                 offset = logdata.ofs + logdata.count;
                 totalBytesDownloaded = logdata.ofs + logdata.count;
 
@@ -296,7 +296,7 @@ namespace torsaFen
                 // and a log whose length is a multiple of 90 ends on a 0-byte reply.
                 if (logdata.count < 90 || logdata.count == 0)
                 {
-                    ms.Close();
+                    logFile.Close();
                     mavInterface.MAV.OnPacketReceived -= MAV_OnPacketReceived;
                     isFinished = true;
                     return;
