@@ -731,20 +731,20 @@ namespace torsaFen.Forms.Docking
                 // Temporary grid markers are never selectable.
                 if (item.Tag != null && item.Tag.ToString().Contains("temp_grid")) return -1;
 
-                GMapMarkerRect rc = item as GMapMarkerRect;
+                GMapMarkerRect rectMarker = item as GMapMarkerRect;
 
                 int sel = -1;
 
                 // Fence markers cannot be picked while the vehicle is armed.
                 if (MainView.MavInterface.MAV.cs.IsVehicleArmed
-                    && (rc.InnerMarker is GMapMarkerFenceCircle || rc.InnerMarker is GMapMarkerFence))
+                    && (rectMarker.InnerMarker is GMapMarkerFenceCircle || rectMarker.InnerMarker is GMapMarkerFence))
                     return -1;
 
                 // The number comes from the inner marker's tag. Rally points and mission items use
                 // separate selection indices.
-                if (item.Tag != null && rc.InnerMarker != null && int.TryParse(rc.InnerMarker.Tag.ToString(), out sel))
+                if (item.Tag != null && rectMarker.InnerMarker != null && int.TryParse(rectMarker.InnerMarker.Tag.ToString(), out sel))
                 {
-                    if (rc.InnerMarker is GMapMarkerRallyPoint)
+                    if (rectMarker.InnerMarker is GMapMarkerRallyPoint)
                     {
                         ElbeLor.SelectedRallyPoint = sel;
                         MainView.Mission.SelectedRallyWaypoint = ElbeLor.SelectedRallyPoint;
@@ -755,7 +755,7 @@ namespace torsaFen.Forms.Docking
                         MainView.Mission.SelectedWaypoint = MainView.Mission.GetWaypointIndexByTag(ElbeLor.SelectedPoint);
                     }
                 }
-                ElbeLor.CurrentRectMarker = rc;
+                ElbeLor.CurrentRectMarker = rectMarker;
 
                 return sel;
             }
@@ -960,15 +960,15 @@ namespace torsaFen.Forms.Docking
                     #region Pick polygon fence bound
                     if (o is GMapMarkerFence)
                     {
-                        GMapMarkerFence ol = o as GMapMarkerFence;
+                        GMapMarkerFence fenceMarker = o as GMapMarkerFence;
                         // The pickers take coordinates relative to the map centre, so the cursor
                         // is shifted by half the control size. 15 is the pick tolerance.
-                        var selected = ol.BoundsPicker((int)(e.X - MainMap.Width * 0.5f), (int)(e.Y - MainMap.Height * 0.5f), 15, e.Button == MouseButtons.Right && !MainView.MissionLocked);
+                        var selected = fenceMarker.BoundsPicker((int)(e.X - MainMap.Width * 0.5f), (int)(e.Y - MainMap.Height * 0.5f), 15, e.Button == MouseButtons.Right && !MainView.MissionLocked);
                         if (!MainView.MissionLocked)
                         {
-                            ol.MidpointsPicker((int)(e.X - MainMap.Width * 0.5f), (int)(e.Y - MainMap.Height * 0.5f), e.X, e.Y, 15);
-                            if (ol.m_selectedIndex >= 0)
-                                ElbeLor.CurrentFenceMarker = ol;
+                            fenceMarker.MidpointsPicker((int)(e.X - MainMap.Width * 0.5f), (int)(e.Y - MainMap.Height * 0.5f), e.X, e.Y, 15);
+                            if (fenceMarker.m_selectedIndex >= 0)
+                                ElbeLor.CurrentFenceMarker = fenceMarker;
                         }
                     }
                     #endregion
@@ -1002,11 +1002,11 @@ namespace torsaFen.Forms.Docking
                     if (o is GMapMarkerSurvey)
                     {
                         bool isSurveySelected = MainView.Mission.GetCurrentWaypoint().Waypoint.id == (ushort)MAVLink.MAV_CMD.SURVEY_BOX;
-                        GMapMarkerSurvey ols = o as GMapMarkerSurvey;
+                        GMapMarkerSurvey surveyMarker = o as GMapMarkerSurvey;
                         int tag = 0;
                         try
                         {
-                            int.TryParse(ols.Tag.ToString(), out tag);
+                            int.TryParse(surveyMarker.Tag.ToString(), out tag);
                         }
                         catch { }
 
@@ -1014,16 +1014,16 @@ namespace torsaFen.Forms.Docking
                         // mission item and the planning tools are active.
                         if (MainView.Mission.SelectedWaypoint == MainView.Mission.GetWaypointIndexByTag(tag) && isSurveySelected && _toolsMode == 0/*only in planning tool mode*/)
                         {
-                            var selected = ols.BoundsPicker((int)(e.X - MainMap.Width * 0.5f), (int)(e.Y - MainMap.Height * 0.5f), 15, e.Button == MouseButtons.Right && !MainView.MissionLocked);
+                            var selected = surveyMarker.BoundsPicker((int)(e.X - MainMap.Width * 0.5f), (int)(e.Y - MainMap.Height * 0.5f), 15, e.Button == MouseButtons.Right && !MainView.MissionLocked);
                             // Grabbing a survey vertex with the right button hides the context
                             // menu, so the menu does not open over the edit.
                             if(selected && e.Button == MouseButtons.Right)
                                 disableContextMenu();
                             if (!MainView.MissionLocked)
                             {
-                                ols.MidpointsPicker((int)(e.X - MainMap.Width * 0.5f), (int)(e.Y - MainMap.Height * 0.5f), e.X, e.Y, 15);
-                                if (ols.m_selectedIndex >= 0)
-                                    ElbeLor.CurrentSurveyMarker = ols;
+                                surveyMarker.MidpointsPicker((int)(e.X - MainMap.Width * 0.5f), (int)(e.Y - MainMap.Height * 0.5f), e.X, e.Y, 15);
+                                if (surveyMarker.m_selectedIndex >= 0)
+                                    ElbeLor.CurrentSurveyMarker = surveyMarker;
                             }
 
                             // This flag is consumed in onMouseUp. That happens even when no vertex
@@ -1044,25 +1044,25 @@ namespace torsaFen.Forms.Docking
                     if (o is GMapMarkerCoridor)
                     {
                         bool isSelected = MainView.Mission.GetCurrentWaypoint().Waypoint.id == (ushort)MAVLink.MAV_CMD.CORRIDOR_SCAN;
-                        GMapMarkerCoridor ols = o as GMapMarkerCoridor;
+                        GMapMarkerCoridor corridorMarker = o as GMapMarkerCoridor;
                         int tag = 0;
                         try
                         {
-                            int.TryParse(ols.Tag.ToString(), out tag);
+                            int.TryParse(corridorMarker.Tag.ToString(), out tag);
                         }
                         catch { }
 
                         if (MainView.Mission.SelectedWaypoint == MainView.Mission.GetWaypointIndexByTag(tag) && isSelected && _toolsMode == 0/*only in planning tool mode*/)
                         {
-                            var selected = ols.BoundsPicker((int)(e.X - MainMap.Width * 0.5f), (int)(e.Y - MainMap.Height * 0.5f), 15, e.Button == MouseButtons.Right && !MainView.MissionLocked);
+                            var selected = corridorMarker.BoundsPicker((int)(e.X - MainMap.Width * 0.5f), (int)(e.Y - MainMap.Height * 0.5f), 15, e.Button == MouseButtons.Right && !MainView.MissionLocked);
                             if (selected && e.Button == MouseButtons.Right)
                                 disableContextMenu();
                             if (!MainView.MissionLocked)
                             {
-                                ols.MidpointsPicker((int)(e.X - MainMap.Width * 0.5f), (int)(e.Y - MainMap.Height * 0.5f), e.X, e.Y, 15);
+                                corridorMarker.MidpointsPicker((int)(e.X - MainMap.Width * 0.5f), (int)(e.Y - MainMap.Height * 0.5f), e.X, e.Y, 15);
                             }
-                            if (ols.m_selectedIndex >= 0)
-                                ElbeLor.CurrentCoridorMarker = ols;
+                            if (corridorMarker.m_selectedIndex >= 0)
+                                ElbeLor.CurrentCoridorMarker = corridorMarker;
 
                             pickedPolygonToRedraw = new Tuple<bool, int>(true, tag);
                             if (selected)
@@ -1892,7 +1892,7 @@ namespace torsaFen.Forms.Docking
             List<PointLatLngAlt> Route = new List<PointLatLngAlt>();
             List<PointLatLngAlt> footprintPath = new List<PointLatLngAlt>();
             PointLatLngAlt lastAltPoint = new PointLatLngAlt(0,0,0);
-            int GAP = -1;
+            int routeNoDrawIndex = -1;
             for (int i = 0; i < MainView.Mission.WaypointCount; i++)
             {
                 ushort wpCommand = MainView.Mission.GetWaypoint(i).Waypoint.id;
@@ -1933,13 +1933,13 @@ namespace torsaFen.Forms.Docking
                             break;
                     }
                 }
-                // GAP is the index of the first unlimited loiter, or -1 when there is none. It is
+                // routeNoDrawIndex is the index of the first unlimited loiter, or -1 when there is none. It is
                 // handed to route drawing.
-                if (wpCommand == (ushort)MAVLink.MAV_CMD.LOITER_UNLIM && GAP < 0) GAP = i;
+                if (wpCommand == (ushort)MAVLink.MAV_CMD.LOITER_UNLIM && routeNoDrawIndex < 0) routeNoDrawIndex = i;
             } 
             try
             {
-                ElbeLor.RegeneratePolygon(Route, DisplayDistances, GAP, true);
+                ElbeLor.RegeneratePolygon(Route, DisplayDistances, routeNoDrawIndex, true);
                 onFlightRouteGenerated(new FlightRouteEventArgs() { Route = Route });
             }
             catch { } // thread issue        
