@@ -442,14 +442,14 @@ namespace torsaFen.MissionStorage
             {
                 // No alt set - plane will crash into ground if rtl or land
                 float useAlt = _waypoints[_waypoints.Count - 1].Waypoint.alt;
-                byte framecheck = _waypoints[_waypoints.Count - 1].Waypoint.frame;
+                byte useFrame = _waypoints[_waypoints.Count - 1].Waypoint.frame;
 
                 // loop through waypoints and find the last alt and frame
                 for (int a = _waypoints.Count - 1; a >= 0; a--) {
                     if (Common.isNavigationCommand(_waypoints[a].Waypoint.id))
                     {
                         useAlt = _waypoints[a].Waypoint.alt;
-                        framecheck = _waypoints[a].Waypoint.frame;
+                        useFrame = _waypoints[a].Waypoint.frame;
                         break;
                     }
                 }
@@ -459,7 +459,7 @@ namespace torsaFen.MissionStorage
                 if (useAlt > 0)
                 {
                     wp.alt = useAlt;
-                    wp.frame = framecheck;
+                    wp.frame = useFrame;
                 }
             }
 

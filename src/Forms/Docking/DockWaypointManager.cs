@@ -1185,20 +1185,20 @@ namespace torsaFen.Forms.Docking
 
                     case (ushort)MAVLink.MAV_CMD.DO_SURVEY:
                         LatLonPanelVisible = false;
-                        var current_wp = MainView.Mission.GetWaypoint(idx) as SurveyMissionItem;
+                        var survey = MainView.Mission.GetWaypoint(idx) as SurveyMissionItem;
                         WaypointInfoLabel.Text =
                             "Area scan pattern.";
                         DynamicControls.Controls.Clear();
-                        DynamicControls.Controls.AddRange(UI_SurveyGrid.GenerateControls(idx, current_wp));
+                        DynamicControls.Controls.AddRange(UI_SurveyGrid.GenerateControls(idx, survey));
                         break;
 
                     case (ushort)MAVLink.MAV_CMD.DO_CORRIDOR:
                         LatLonPanelVisible = false;
-                        var correwp = MainView.Mission.GetWaypoint(idx) as CorridorMissionItem;
+                        var corridor = MainView.Mission.GetWaypoint(idx) as CorridorMissionItem;
                         WaypointInfoLabel.Text =
                             "Corridor scan pattern.";
                         DynamicControls.Controls.Clear();
-                        DynamicControls.Controls.AddRange(UI_CorridorGrid.GenerateControls(idx, correwp));
+                        DynamicControls.Controls.AddRange(UI_CorridorGrid.GenerateControls(idx, corridor));
                         break;
 
                     case (ushort)MAVLink.MAV_CMD.RETURN_TO_LAUNCH:
